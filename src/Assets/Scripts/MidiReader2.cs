@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Assets.Scripts {
+    /// <summary>
+    /// Declares no members.
+    /// </summary>
+    class MidiReader2
+    {
+                      
+    }
+}

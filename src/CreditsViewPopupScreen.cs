@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Uses the base panel behaviour unchanged.
+/// </summary>
+public class CreditsViewPopupScreen : GenericPanel
+{
+}

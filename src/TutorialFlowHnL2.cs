@@ -1,0 +1,75 @@
+using UnityEngine;
+using System.Collections;
+
+public class TutorialFlowHnL2 : TutorialFlowManagerBase
+{
+    /// <summary>
+    /// Lower-tone tutorial: the player is asked twice to tap to the left of the first tap.
+    /// </summary>
+    protected override IEnumerator TutorialFlowCoroutine()
+    {
+        DisableNowYouHint();
+
+        ShowHintText(StringExtensionMethods.Translate("TutorialInfoListen", true));
+        yield return WaitForGameMode(GameModeType.WaitingForUser);
+
+
+        ClearDescriptions();
+        ShowHintText(StringExtensionMethods.Translate("TutorialInfoTapAnywhere", true));
+        ShowFirstTapPanel();
+        yield return WaitForUserTap();
+
+        HideFirstTapPanel();
+        ShowHintText(StringExtensionMethods.Translate("TutorialInfoNextLower", true));
+        ShowTapPanels(ToneType.Lower);
+
+        yield return WaitForUserTap();
+
+        // Loops until correct; a too-high or same-place tap gets a specific translated hint.
+        while (!CorrectTap)
+        {
+            // Stays visible only when the wrong tap is neither too high nor the same place.
+            ShowHintText("Tap to the LEFT");
+
+            UnlockUserTaps();
+
+            if (TapType == TapType.HigherWrong)
+            {
+                ShowHintText(StringExtensionMethods.Translate("TutorialInfoWrongTooHigh", true));
+            }
+            else if (TapType == TapType.SameWrong)
+            {
+                ShowHintText(StringExtensionMethods.Translate("TutorialInfoWrongTooSame", true));
+            }
+
+            yield return WaitForUserTap();
+        }
+
+
+        ShowHintText(StringExtensionMethods.Translate("TutorialInfoNextLower2", true));
+        ShowTapPanels(ToneType.Lower);
+
+        yield return WaitForUserTap();
+
+        while (!CorrectTap)
+        {
+            ShowHintText("Tap to the LEFT");
+
+            UnlockUserTaps();
+
+            if (TapType == TapType.HigherWrong)
+            {
+                ShowHintText(StringExtensionMethods.Translate("TutorialInfoWrongTooHigh", true));
+            }
+            else if (TapType == TapType.SameWrong)
+            {
+                ShowHintText(StringExtensionMethods.Translate("TutorialInfoWrongTooSame", true));
+            }
+
+            yield return WaitForUserTap();
+        }
+
+        FinishTutorial();
+    }
+
+}

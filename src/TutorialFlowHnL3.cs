@@ -1,0 +1,75 @@
+using UnityEngine;
+using System.Collections;
+
+public class TutorialFlowHnL3 : TutorialFlowManagerBase
+{
+    /// <summary>
+    /// Higher-tone tutorial: the player is asked twice to tap to the right of the first tap.
+    /// </summary>
+    protected override IEnumerator TutorialFlowCoroutine()
+    {
+        DisableNowYouHint();
+
+        ShowHintText(StringExtensionMethods.Translate("TutorialInfoListen", true));
+        yield return WaitForGameMode(GameModeType.WaitingForUser);
+
+
+        ClearDescriptions();
+        ShowHintText(StringExtensionMethods.Translate("TutorialInfoTapAnywhere", true));
+        ShowFirstTapPanel();
+        yield return WaitForUserTap();
+
+        HideFirstTapPanel();
+        ShowHintText(StringExtensionMethods.Translate("TutorialInfoNextHigher", true));
+        ShowTapPanels(ToneType.Higher);
+
+        yield return WaitForUserTap();
+
+        // Loops until correct; a too-low or same-place tap gets a specific translated hint.
+        while (!CorrectTap)
+        {
+            // Stays visible only when the wrong tap is neither too low nor the same place.
+            ShowHintText("Tap to the RIGHT");
+
+            UnlockUserTaps();
+
+            if (TapType == TapType.LowerWrong)
+            {
+                ShowHintText(StringExtensionMethods.Translate("TutorialInfoWrongTooLow", true));
+            }
+            else if (TapType == TapType.SameWrong)
+            {
+                ShowHintText(StringExtensionMethods.Translate("TutorialInfoWrongTooSame", true));
+            }
+
+            yield return WaitForUserTap();
+        }
+
+
+        ShowHintText(StringExtensionMethods.Translate("TutorialInfoNextHigher2", true));
+        ShowTapPanels(ToneType.Higher);
+
+        yield return WaitForUserTap();
+
+        while (!CorrectTap)
+        {
+            ShowHintText("Tap to the RIGHT");
+
+            UnlockUserTaps();
+
+            if (TapType == TapType.LowerWrong)
+            {
+                ShowHintText(StringExtensionMethods.Translate("TutorialInfoWrongTooLow", true));
+            }
+            else if (TapType == TapType.SameWrong)
+            {
+                ShowHintText(StringExtensionMethods.Translate("TutorialInfoWrongTooSame", true));
+            }
+
+            yield return WaitForUserTap();
+        }
+
+        FinishTutorial();
+    }
+
+}

@@ -19,6 +19,17 @@ public class AudioSourcesInGameManager : MonoBehaviour {
 	public const int eSound_NewItem = 14;
 	public const int eSound_NowYou = 15;
 
+	// Effects of the score popup, each on the slot it names: the verdicts on the voice slots,
+	// the three stars on the three bangs, and the unlock popups on the new-item sound.
+	public const int eAudioEffect_Perfect = eSound_Perfect;
+	public const int eAudioEffect_Good_Lp = eSound_Good;
+	public const int eAudioEffect_Nice_Lp = eSound_Nice;
+	public const int eAudioEffect_Bad_Lp = eSound_Bad;
+	public const int eAudioEffect_StarMove_1_Lp = eSound_Bang;
+	public const int eAudioEffect_StarMove_2_Lp = eSound_Bang2;
+	public const int eAudioEffect_StarMove_3_Lp = eSound_Bang3;
+	public const int eAudioEffect_StarMove_Lp = eSound_NewItem;
+
 	public GameObject[] soundObjects;
 
 	public void PlaySound(int nIndex) {

@@ -25,8 +25,9 @@ public static class Build
 	/// <summary>A prefab: outside every scene until instantiated.</summary>
 	public static GameObject Prefab(string name, params Type[] components)
 	{
-		var go = new GameObject(name, components);
-		return Host.MakeAsset(go);
+		var go = Host.MakeAsset(new GameObject(name));
+		foreach (var t in components) go.AddComponent(t);
+		return go;
 	}
 
 	/// <summary>A UI object (with a RectTransform).</summary>

@@ -126,7 +126,7 @@ public static class LanguagePack
 
         numLanguages = ReverseInt(dis.ReadInt32());
         Debug.Log("Number of languages = " + numLanguages);
-        StringTranslations = new Dictionary<string, string>();
+        Dictionary<string, string> translations = new Dictionary<string, string>();
 
 
         Debug.Log("Deserializing translated strings");
@@ -142,7 +142,7 @@ public static class LanguagePack
                     Debug.Log("Translated string: " + translatedStr);
                     // Translations are matched to IDs by position, so the pack must list them in
                     // the same order as the ID section. A duplicate ID throws here.
-                    StringTranslations.Add(stringIDs[j], translatedStr); // add only selected language
+                    translations.Add(stringIDs[j], translatedStr); // add only selected language
                 } else {
                     int numString = ReverseInt(dis.ReadInt32());
                     dis.ReadBytes(numString * sizeof(short)); // skip reading full string
@@ -154,5 +154,6 @@ public static class LanguagePack
                 dis.ReadBytes(numReducedStr);
             }
         }
+        StringTranslations = translations;
     }
 }

@@ -23,17 +23,33 @@ public static class TestGame
 		Application.isEditor = false;
 		ResetStatics(typeof(GameData));
 		ResetStatics(typeof(GenericPanel));
+		ResetStatics(typeof(LanguagePack));
 		LocalizationManager.IsInitialized = false;
 		LocalizationManager.Localizations = null;
 		Build.Set(typeof(LocalizationManager), "LanguageChanged", null);
 	}
 
-	/// <summary>Runs the type's static initializers again, as a new process would.</summary>
+	static readonly Dictionary<System.Reflection.FieldInfo, object> s_initial = new Dictionary<System.Reflection.FieldInfo, object>();
+
+	static TestGame()
+	{
+		// Taken before any test runs game code: the statics as a new process has them.
+		foreach (var type in new[] { typeof(GameData), typeof(GenericPanel), typeof(LanguagePack) })
+			foreach (var f in type.GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic))
+				if (!f.IsLiteral && !f.IsInitOnly) s_initial[f] = f.GetValue(null);
+	}
+
+	/// <summary>Puts the type's statics back as a new process has them.</summary>
 	public static void ResetStatics(Type type)
 	{
-		foreach (var f in type.GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic))
-			if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
-		if (type.TypeInitializer != null) type.TypeInitializer.Invoke(null, null);
+		foreach (var pair in s_initial)
+		{
+			if (pair.Key.DeclaringType != type) continue;
+			object v = pair.Value;
+			if (v is Array) v = ((Array)v).Clone();
+			else if (v is System.Collections.IList) v = Activator.CreateInstance(v.GetType(), v);
+			pair.Key.SetValue(null, v);
+		}
 	}
 
 	/// <summary>Starts the player at the Splash scene and runs the commands.</summary>

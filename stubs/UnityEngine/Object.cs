@@ -124,7 +124,8 @@ namespace UnityEngine
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 		public Component AddComponent(Type type)
 		{
-			if (Host.NeedsRectTransform(type) && !(m_transform is RectTransform)) Host.MakeRectTransform(this);
+			if ((type == typeof(RectTransform) || Host.NeedsRectTransform(type)) && !(m_transform is RectTransform)) Host.MakeRectTransform(this);
+			if (type == typeof(RectTransform)) return m_transform;
 			var c = (Component)Activator.CreateInstance(type, true);
 			c.m_gameObject = this;
 			m_components.Add(c);

@@ -177,7 +177,8 @@ public class SelectLevelScreen : GenericPanel {
     }
 
     public void SelectLevel(int nLevel) {
-
+        GameData.SelectedLevel = nLevel;
+        startButton.SetActive(true);
     }
 
     public void OnPlayInternal() {

@@ -26,6 +26,7 @@ namespace UnityEngine
 		static readonly List<PendingLoad> s_loads = new List<PendingLoad>();
 		static readonly Dictionary<string, MethodInfo> s_methods = new Dictionary<string, MethodInfo>();
 		static int s_building;
+		static bool s_shutDown;
 
 		class InvokeTimer { public MonoBehaviour owner; public string method; public float time, repeat; }
 		class PendingLoad { public string scene; public AsyncOperation op; }
@@ -37,7 +38,7 @@ namespace UnityEngine
 				if (!go.m_destroyed && go.transform.parent == null) { if (go.IsLive) DestroyNow(go); else MarkDestroyed(go); }
 			s_objects.Clear(); s_behaviours.Clear(); s_coroutines.Clear(); s_invokes.Clear();
 			s_destroys.Clear(); s_loads.Clear(); LoadedScenes.Clear(); s_building = 0;
-			QuitRequested = false; FrameCount = 0;
+			QuitRequested = s_shutDown = false; FrameCount = 0;
 			Time.Reset(); Input.Clear(); Resources.Clear();
 		}
 
@@ -376,6 +377,8 @@ namespace UnityEngine
 		/// <summary>Ends the game as Unity does on quit: focus lost, then OnApplicationQuit on every live behaviour.</summary>
 		public static void Shutdown()
 		{
+			if (s_shutDown) return;
+			s_shutDown = true;
 			foreach (var b in s_behaviours.ToArray())
 				if (b.m_awoken && !b.m_destroyed && b.gameObject.IsLive) Call(b, "OnApplicationFocus", new object[] { false });
 			foreach (var b in s_behaviours.ToArray())
@@ -400,7 +403,11 @@ namespace UnityEngine
 					}
 				if (!any) break;
 			}
-			if (input != null) input();
+			if (input != null)
+			{
+				try { input(); }
+				catch (Exception e) { Debug.LogException(e is TargetInvocationException ? e.InnerException : e); }
+			}
 
 			Time.s_fixedAccumulator += Time.deltaTime;
 			while (Time.timeScale > 0 && Time.s_fixedAccumulator >= Time.fixedDeltaTime - 1e-6f)

@@ -21,7 +21,7 @@ public static class Player
 		string line;
 		while (!Host.QuitRequested && (line = Console.ReadLine()) != null)
 			Execute(line);
-		if (!Host.QuitRequested) Host.Shutdown();
+		Host.Shutdown();
 	}
 
 	/// <summary>Registers the scene builders and loads the first scene.</summary>
@@ -29,6 +29,8 @@ public static class Player
 	{
 		Host.Scenes[SceneNames.SplashScene] = StartScenes.Splash;
 		Host.Scenes[SceneNames.LoadingScene] = StartScenes.Loading;
+		Host.Scenes[SceneNames.MainMenu] = MainMenuScene.Create;
+		Host.Scenes[SceneNames.GameplayScene] = GameplayScene.Create;
 		Host.LoadScene(SceneNames.SplashScene, false);
 	}
 

@@ -81,8 +81,8 @@ public abstract class TutorialFlowManagerBase
         // not queued.
         _userTap = _waitingForTap;
 
-        // A wrong tap blocks further input until a step calls UnlockUserTaps. TapType.None counts
-        // as correct, so it never locks.
+        // A wrong tap blocks further input until a step calls UnlockUserTaps. TapType.None and the
+        // first tap's FirstCorrect count as correct, so they never lock.
         if (_canLockTaps && !IsTapTypeCorrect(TapType))
         {
             LockUserTaps();
@@ -388,7 +388,7 @@ public abstract class TutorialFlowManagerBase
 
     private bool IsTapTypeCorrect(TapType tapType)
     {
-        return tapType == TapType.None || tapType == TapType.LowerCorrect || tapType == TapType.SameCorrect ||
+        return tapType == TapType.None || tapType == TapType.FirstCorrect || tapType == TapType.LowerCorrect || tapType == TapType.SameCorrect ||
                tapType == TapType.HigherCorrect;
     }
 }

@@ -457,8 +457,10 @@ namespace UnityEngine
 
 		static void ForEachRunning(string method)
 		{
-			foreach (var b in s_behaviours.ToArray())
-				if (b.m_started && !b.m_destroyed && b.isActiveAndEnabled && b.gameObject.IsLive) Call(b, method, null);
+			// Those running as the pass begins: one enabled during the pass waits for the next frame, as in Unity.
+			var running = Array.FindAll(s_behaviours.ToArray(), b => b.m_started && !b.m_destroyed && b.isActiveAndEnabled && b.gameObject.IsLive);
+			foreach (var b in running)
+				if (!b.m_destroyed && b.isActiveAndEnabled && b.gameObject.IsLive) Call(b, method, null);
 		}
 
 		/// <summary>Runs frames for that many seconds of unscaled time.</summary>

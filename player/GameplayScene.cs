@@ -55,8 +55,12 @@ public static partial class GameplayScene
 		hud.pausePopup = PausePopup(canvas.transform, hud, foreground);
 		var score = ScorePopup(canvas.transform, foreground, sounds);
 		hud.scorePopup = score;
-		Build.Button("Cheat", hud.transform, score.ActivateCheatMode);
-		Build.Button("Complete", hud.transform, score.CompleteThisLevel);
+		// The editor's debug buttons.
+		if (Application.isEditor)
+		{
+			Build.Button("Cheat", hud.transform, score.ActivateCheatMode);
+			Build.Button("Complete", hud.transform, score.CompleteThisLevel);
+		}
 		var picker = SelectRocket(canvas.transform);
 		Build.Set(hud, "_selectRocketScreen", picker);
 		hud.characterImage = Build.Button("Character", hud.transform, () =>

@@ -8,7 +8,6 @@ using System.IO;
 namespace UnityEngine
 {
 	public enum SystemLanguage { English, Polish, Unknown }
-	public enum RuntimePlatform { LinuxPlayer, WindowsEditor, Android, IPhonePlayer }
 
 	public static class Application
 	{
@@ -30,8 +29,6 @@ namespace UnityEngine
 		}
 		public static string dataPath { get { return AppContext.BaseDirectory.TrimEnd('/', '\\'); } }
 		public static bool isEditor { get; set; } = Environment.GetEnvironmentVariable("GAME_EDITOR") == "1";
-		public static bool isPlaying { get { return true; } }
-		public static RuntimePlatform platform { get { return isEditor ? RuntimePlatform.WindowsEditor : RuntimePlatform.LinuxPlayer; } }
 		public static SystemLanguage systemLanguage
 		{
 			get
@@ -40,7 +37,6 @@ namespace UnityEngine
 				return lang.StartsWith("pl", StringComparison.OrdinalIgnoreCase) ? SystemLanguage.Polish : SystemLanguage.English;
 			}
 		}
-		public static int targetFrameRate { get; set; }
 		public static void Quit() { Host.Quit(); }
 		public static void LoadLevel(string name) { Host.RequestLoad(name, null); }
 		public static AsyncOperation LoadLevelAdditiveAsync(string name)
@@ -61,21 +57,16 @@ namespace UnityEngine
 		public static float unscaledDeltaTime { get { return s_unscaled; } }
 		public static float fixedDeltaTime { get; set; } = Host.FrameStep;
 		public static float time { get; private set; }
-		public static float unscaledTime { get; private set; }
-		public static float realtimeSinceStartup { get { return unscaledTime; } }
-		public static float timeSinceLevelLoad { get { return time; } }
-		public static int frameCount { get { return Host.FrameCount; } }
 
 		internal static void Advance(float step)
 		{
 			s_unscaled = step;
 			s_deltaTime = step * timeScale;
 			time += s_deltaTime;
-			unscaledTime += step;
 		}
 		internal static void Reset()
 		{
-			s_fixedAccumulator = 0; s_deltaTime = s_unscaled = 0; time = unscaledTime = 0; timeScale = 1f; s_inFixed = false;
+			s_fixedAccumulator = 0; s_deltaTime = s_unscaled = 0; time = 0; timeScale = 1f; s_inFixed = false;
 		}
 	}
 
@@ -104,16 +95,12 @@ namespace UnityEngine
 	{
 		public static int width { get { return 1280; } }
 		public static int height { get { return 720; } }
-		public static float dpi { get { return 96f; } }
-		public static bool fullScreen { get; set; }
-		public static int sleepTimeout { get; set; }
 	}
 
 	public static class SystemInfo
 	{
 		public static int graphicsMemorySize { get { return 1024; } }
 		public static int systemMemorySize { get { return (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes >> 20); } }
-		public static string deviceUniqueIdentifier { get { return Environment.MachineName; } }
 	}
 
 	public static class Debug

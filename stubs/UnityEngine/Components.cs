@@ -11,11 +11,7 @@ namespace UnityEngine
 		public bool orthographic { get; set; } = true;
 		public float orthographicSize { get; set; } = 5f;
 		public float nearClipPlane { get; set; } = 0.3f;
-		public float farClipPlane { get; set; } = 1000f;
-		public float fieldOfView { get; set; } = 60f;
-		public Color backgroundColor { get; set; }
 		public int pixelWidth { get { return Screen.width; } }
-		public int pixelHeight { get { return Screen.height; } }
 		public float aspect { get { return (float)Screen.width / Screen.height; } }
 
 		public static Camera main
@@ -35,12 +31,6 @@ namespace UnityEngine
 			return t.position + t.right * ((p.x - Screen.width / 2f) * unit) + t.up * ((p.y - Screen.height / 2f) * unit) + t.forward * p.z;
 		}
 		public Vector3 ViewportToWorldPoint(Vector3 p) { return ScreenToWorldPoint(new Vector3(p.x * Screen.width, p.y * Screen.height, p.z)); }
-		public Vector3 WorldToScreenPoint(Vector3 w)
-		{
-			float unit = orthographicSize / (Screen.height / 2f);
-			var t = transform; Vector3 d = w - t.position;
-			return new Vector3(Vector3.Dot(d, t.right) / unit + Screen.width / 2f, Vector3.Dot(d, t.up) / unit + Screen.height / 2f, Vector3.Dot(d, t.forward));
-		}
 		public Ray ScreenPointToRay(Vector3 p) { return new Ray(ScreenToWorldPoint(new Vector3(p.x, p.y, nearClipPlane)), transform.forward); }
 	}
 
@@ -48,7 +38,6 @@ namespace UnityEngine
 	public class Collider : Component
 	{
 		public bool enabled { get; set; } = true;
-		public bool isTrigger { get; set; }
 		internal virtual float Radius { get { return 0.5f; } }
 		internal virtual Vector3 Center { get { return Vector3.zero; } }
 	}
@@ -59,12 +48,6 @@ namespace UnityEngine
 		public Vector3 center { get; set; }
 		internal override float Radius { get { return radius; } }
 		internal override Vector3 Center { get { return center; } }
-	}
-
-	public class BoxCollider : Collider
-	{
-		public Vector3 size { get; set; } = Vector3.one;
-		internal override float Radius { get { return Math.Max(size.x, Math.Max(size.y, size.z)) / 2f; } }
 	}
 
 	public static class Physics
@@ -108,9 +91,7 @@ namespace UnityEngine
 	{
 		public AudioClip clip { get; set; }
 		public float volume { get; set; } = 1f;
-		public float pitch { get; set; } = 1f;
 		public bool loop { get; set; }
-		public bool mute { get; set; }
 		public bool playOnAwake { get; set; } = true;
 		public bool isPlaying { get; private set; }
 		public float time { get; set; }
@@ -121,10 +102,7 @@ namespace UnityEngine
 			isPlaying = true;
 			if (clip != null) Host.Output("audio: " + clip.name);
 		}
-		public void PlayOneShot(AudioClip c) { if (c != null) Host.Output("audio: " + c.name); }
-		public void PlayOneShot(AudioClip c, float volumeScale) { PlayOneShot(c); }
 		public void Stop() { isPlaying = false; }
-		public void Pause() { isPlaying = false; }
 	}
 
 	public class Texture : Object
@@ -137,7 +115,6 @@ namespace UnityEngine
 	public class Sprite : Object
 	{
 		public Texture2D texture { get; set; } = new Texture2D(1, 1);
-		public Rect rect { get { return new Rect(0, 0, texture.width, texture.height); } }
 		public Bounds bounds { get { return new Bounds(Vector3.zero, new Vector3(texture.width / 100f, texture.height / 100f, 0)); } }
 		public static Sprite Create(string name) { return new Sprite { name = name }; }
 	}
@@ -146,12 +123,7 @@ namespace UnityEngine
 	{
 		public Vector3 center, size;
 		public Bounds(Vector3 center, Vector3 size) { this.center = center; this.size = size; }
-		public Vector3 extents { get { return size / 2f; } }
-		public Vector3 min { get { return center - extents; } }
-		public Vector3 max { get { return center + extents; } }
 	}
-
-	public class Shader : Object { }
 
 	public class Material : Object
 	{
@@ -165,11 +137,7 @@ namespace UnityEngine
 	{
 		public bool enabled { get; set; } = true;
 		public Material material { get; set; } = new Material();
-		public Material sharedMaterial { get { return material; } set { material = value; } }
 		public string sortingLayerName { get; set; } = "Default";
-		public int sortingOrder { get; set; }
-		public Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
-		public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
 	}
 	public class MeshRenderer : Renderer { }
 	public class ParticleSystemRenderer : Renderer { }
@@ -177,20 +145,16 @@ namespace UnityEngine
 	{
 		public Sprite sprite { get; set; }
 		public Color color { get; set; } = Color.white;
-		public bool flipX { get; set; }
 	}
 
 	public class ParticleSystem : Component
 	{
 		public Color startColor { get; set; } = Color.white;
 		public float startSize { get; set; } = 1f;
-		public float startSpeed { get; set; } = 1f;
-		public float startLifetime { get; set; } = 1f;
 		public float duration { get; set; } = 1f;
 		public bool loop { get; set; }
 		public float time { get; set; }
 		public bool isPlaying { get; private set; }
-		public bool isStopped { get { return !isPlaying; } }
 		/// <summary>The system's renderer material (a particle system carries a ParticleSystemRenderer).</summary>
 		public Material material
 		{
@@ -205,9 +169,7 @@ namespace UnityEngine
 		public void Play(bool withChildren) { isPlaying = true; time = 0; }
 		public void Stop() { isPlaying = false; }
 		public void Stop(bool withChildren) { Stop(); }
-		public void Pause() { isPlaying = false; }
 		public void Clear() { }
-		public void Emit(int count) { }
 		public void Simulate(float t, bool withChildren, bool restart)
 		{
 			if (restart) time = 0;
@@ -222,7 +184,6 @@ namespace UnityEngine
 		public Keyframe[] keys;
 		public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
 		public static AnimationCurve Linear(float t0, float v0, float t1, float v1) { return new AnimationCurve(new Keyframe(t0, v0), new Keyframe(t1, v1)); }
-		public static AnimationCurve EaseInOut(float t0, float v0, float t1, float v1) { return Linear(t0, v0, t1, v1); }
 		public int length { get { return keys.Length; } }
 		public float Evaluate(float t)
 		{
@@ -245,23 +206,14 @@ namespace UnityEngine
 		public Keyframe(float time, float value) { this.time = time; this.value = value; }
 	}
 
-	public class RuntimeAnimatorController : Object { }
-
 	/// <summary>Keeps the state it is told to play; no animation runs.</summary>
 	public class Animator : Behaviour
 	{
-		public RuntimeAnimatorController runtimeAnimatorController { get; set; }
-		public float speed { get; set; } = 1f;
 		public string CurrentState { get; private set; }
-		readonly Dictionary<string, object> m_parameters = new Dictionary<string, object>();
 		public void Play(string stateName) { CurrentState = stateName; }
 		public void Play(int stateNameHash) { CurrentState = stateNameHash.ToString(); }
-		public void Play(string stateName, int layer, float normalizedTime) { CurrentState = stateName; }
-		public void SetTrigger(string name) { m_parameters[name] = true; }
-		public void SetBool(string name, bool value) { m_parameters[name] = value; }
-		public void SetFloat(string name, float value) { m_parameters[name] = value; }
-		public void SetInteger(string name, int value) { m_parameters[name] = value; }
-		public bool GetBool(string name) { object v; return m_parameters.TryGetValue(name, out v) && (bool)v; }
+		public string Trigger { get; private set; }
+		public void SetTrigger(string name) { Trigger = name; }
 	}
 
 	public class CanvasRenderer : Component
@@ -276,16 +228,10 @@ namespace UnityEngine
 	{
 		public float alpha { get; set; } = 1f;
 		public bool interactable { get; set; } = true;
-		public bool blocksRaycasts { get; set; } = true;
 	}
-
-	public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
 
 	public class Canvas : Behaviour
 	{
 		public Camera worldCamera { get; set; }
-		public RenderMode renderMode { get; set; }
-		public int sortingOrder { get; set; }
-		public float planeDistance { get; set; } = 100f;
 	}
 }

@@ -14,7 +14,6 @@ namespace UnityEngine
 		public static Action<string> Output = Console.WriteLine;
 		/// <summary>Scene builders by scene name; each makes the scene's objects.</summary>
 		public static readonly Dictionary<string, Action> Scenes = new Dictionary<string, Action>();
-		public static readonly List<string> LoadedScenes = new List<string>();
 		public static bool QuitRequested { get; private set; }
 		public static int FrameCount { get; private set; }
 
@@ -28,7 +27,7 @@ namespace UnityEngine
 		static int s_building;
 		static bool s_shutDown;
 
-		class InvokeTimer { public MonoBehaviour owner; public string method; public float time, repeat; }
+		class InvokeTimer { public MonoBehaviour owner; public string method; public float time; }
 		class PendingLoad { public string scene; public AsyncOperation op; }
 
 		/// <summary>Drops every object, timer and setting, as at a fresh start of the program.</summary>
@@ -37,7 +36,7 @@ namespace UnityEngine
 			foreach (var go in s_objects.ToArray())
 				if (!go.m_destroyed && go.transform.parent == null) { if (go.IsLive) DestroyNow(go); else MarkDestroyed(go); }
 			s_objects.Clear(); s_behaviours.Clear(); s_coroutines.Clear(); s_invokes.Clear();
-			s_destroys.Clear(); s_loads.Clear(); LoadedScenes.Clear(); s_building = 0;
+			s_destroys.Clear(); s_loads.Clear(); s_building = 0;
 			QuitRequested = s_shutDown = false; FrameCount = 0;
 			Time.Reset(); Input.Clear(); Resources.Clear();
 		}
@@ -166,7 +165,7 @@ namespace UnityEngine
 			{
 				MakeRectTransform(go);
 				var a = (RectTransform)src.transform; var b = (RectTransform)go.transform;
-				b.sizeDelta = a.sizeDelta; b.anchorMin = a.anchorMin; b.anchorMax = a.anchorMax; b.pivot = a.pivot;
+				b.sizeDelta = a.sizeDelta;
 			}
 			var t = go.transform;
 			t.localPosition = src.transform.localPosition; t.localRotation = src.transform.localRotation; t.localScale = src.transform.localScale;
@@ -307,7 +306,6 @@ namespace UnityEngine
 				if (y is IEnumerator) { co.m_stack.Push((IEnumerator)y); continue; }
 				co.m_wait = y;
 				if (y is WaitForSeconds) co.m_waitUntil = Time.time + ((WaitForSeconds)y).m_seconds;
-				if (y is WaitForSecondsRealtime) co.m_waitUntil = Time.realtimeSinceStartup + ((WaitForSecondsRealtime)y).m_seconds;
 				return;
 			}
 			co.m_done = true;
@@ -317,7 +315,6 @@ namespace UnityEngine
 		{
 			var w = co.m_wait;
 			if (w is WaitForSeconds) return Time.time >= co.m_waitUntil;
-			if (w is WaitForSecondsRealtime) return Time.realtimeSinceStartup >= co.m_waitUntil;
 			if (w is Coroutine) return ((Coroutine)w).m_done;
 			if (w is AsyncOperation) return ((AsyncOperation)w).isDone;
 			return co.m_lastFrame < FrameCount;
@@ -329,17 +326,9 @@ namespace UnityEngine
 				if (co.m_owner == owner && (which == null || which == co || which == co.m_routine)) co.m_done = true;
 		}
 
-		internal static void AddInvoke(MonoBehaviour owner, string method, float time, float repeat)
+		internal static void AddInvoke(MonoBehaviour owner, string method, float time)
 		{
-			s_invokes.Add(new InvokeTimer { owner = owner, method = method, time = Time.time + time, repeat = repeat });
-		}
-		internal static void CancelInvoke(MonoBehaviour owner, string method)
-		{
-			s_invokes.RemoveAll(i => i.owner == owner && (method == null || i.method == method));
-		}
-		internal static bool IsInvoking(MonoBehaviour owner, string method)
-		{
-			return s_invokes.Exists(i => i.owner == owner && i.method == method);
+			s_invokes.Add(new InvokeTimer { owner = owner, method = method, time = Time.time + time });
 		}
 
 		// ----- scenes -----
@@ -351,12 +340,10 @@ namespace UnityEngine
 			if (!additive)
 			{
 				foreach (var go in s_objects.ToArray())
-					if (go.IsLive && go.transform.parent == null && !go.m_dontDestroyOnLoad) DestroyNow(go);
+					if (go.IsLive && go.transform.parent == null) DestroyNow(go);
 				s_coroutines.RemoveAll(c => c.m_owner.m_destroyed);
-				LoadedScenes.Clear();
 			}
 			Output("scene: " + scene);
-			LoadedScenes.Add(scene);
 			Action build;
 			if (!Scenes.TryGetValue(scene, out build))
 			{
@@ -432,7 +419,7 @@ namespace UnityEngine
 			foreach (var inv in s_invokes.ToArray())
 			{
 				if (inv.time > Time.time + 1e-5f || !s_invokes.Contains(inv)) continue;
-				if (inv.repeat > 0) inv.time += inv.repeat; else s_invokes.Remove(inv);
+				s_invokes.Remove(inv);
 				if (!inv.owner.m_destroyed) Call(inv.owner, inv.method, null);
 			}
 			s_invokes.RemoveAll(i => i.owner.m_destroyed);

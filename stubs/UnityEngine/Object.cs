@@ -11,10 +11,8 @@ namespace UnityEngine
 	{
 		string m_name = "";
 		internal bool m_destroyed;
-		internal bool m_dontDestroyOnLoad;
 
 		public virtual string name { get { return m_name; } set { m_name = value; } }
-		public HideFlags hideFlags { get; set; }
 
 		static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.m_destroyed; }
 		public static bool operator ==(Object a, Object b)
@@ -28,7 +26,6 @@ namespace UnityEngine
 		public override bool Equals(object o) { return o is Object ? this == (Object)o : o == null && IsNull(this); }
 		public override int GetHashCode() { return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this); }
 		public override string ToString() { return name + " (" + GetType().Name + ")"; }
-		public int GetInstanceID() { return GetHashCode(); }
 
 		internal object ShallowCopy() { return MemberwiseClone(); }
 
@@ -42,11 +39,6 @@ namespace UnityEngine
 		public static void DestroyObject(Object obj) { Destroy(obj, 0f); }
 		public static void DestroyObject(Object obj, float t) { Destroy(obj, t); }
 		public static void DestroyImmediate(Object obj) { if (!IsNull(obj)) Host.DestroyNow(obj); }
-		public static void DontDestroyOnLoad(Object obj)
-		{
-			var go = obj as GameObject ?? (obj as Component)?.gameObject;
-			if (go != null) go.transform.root.gameObject.m_dontDestroyOnLoad = true;
-		}
 
 		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
 		public static Object FindObjectOfType(Type type)
@@ -63,8 +55,6 @@ namespace UnityEngine
 		public static Object[] FindObjectsOfType(Type type) { return new List<Object>(Host.FindAll(type)).ToArray(); }
 	}
 
-	[Flags]
-	public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSave = 52, HideAndDontSave = 61 }
 
 	public class GameObject : Object
 	{
@@ -102,7 +92,6 @@ namespace UnityEngine
 				return true;
 			}
 		}
-		public bool isStatic { get; set; }
 		internal bool IsAsset { get { return transform.root.gameObject.m_isAsset; } }
 		internal bool IsLive { get { return !m_destroyed && !IsAsset; } }
 
@@ -176,27 +165,6 @@ namespace UnityEngine
 			}
 			return default(T);
 		}
-
-		public void SendMessage(string method) { SendMessage(method, null); }
-		public void SendMessage(string method, object value)
-		{
-			foreach (var c in m_components.ToArray())
-				if (c is MonoBehaviour) Host.Call(c, method, value == null ? new object[0] : new[] { value });
-		}
-
-		public static GameObject Find(string name)
-		{
-			foreach (var o in Host.FindAll(typeof(Transform)))
-				if (o.name == name) return ((Transform)o).gameObject;
-			return null;
-		}
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-		public static GameObject FindGameObjectWithTag(string tag)
-		{
-			foreach (var o in Host.FindAll(typeof(Transform)))
-				if (((Transform)o).gameObject.tag == tag) return ((Transform)o).gameObject;
-			return null;
-		}
 	}
 
 	public class Component : Object
@@ -214,8 +182,6 @@ namespace UnityEngine
 		public T[] GetComponentsInChildren<T>() { return m_gameObject.GetComponentsInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_gameObject.GetComponentsInChildren<T>(includeInactive); }
 		public T GetComponentInParent<T>() { return m_gameObject.GetComponentInParent<T>(); }
-		public void SendMessage(string method) { m_gameObject.SendMessage(method); }
-		public void SendMessage(string method, object value) { m_gameObject.SendMessage(method, value); }
 	}
 
 	public class Behaviour : Component
@@ -240,21 +206,14 @@ namespace UnityEngine
 
 	public class MonoBehaviour : Behaviour
 	{
-		public bool useGUILayout { get; set; }
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return Host.StartCoroutine(this, routine); }
 		public Coroutine StartCoroutine(string methodName) { return StartCoroutine((IEnumerator)Host.Call(this, methodName, new object[0])); }
 		public void StopCoroutine(Coroutine routine) { Host.StopCoroutine(this, routine); }
 		public void StopCoroutine(IEnumerator routine) { Host.StopCoroutine(this, routine); }
-		public void StopAllCoroutines() { Host.StopCoroutine(this, null); }
 
-		public void Invoke(string methodName, float time) { Host.AddInvoke(this, methodName, time, -1f); }
-		public void InvokeRepeating(string methodName, float time, float repeatRate) { Host.AddInvoke(this, methodName, time, repeatRate); }
-		public void CancelInvoke() { Host.CancelInvoke(this, null); }
-		public void CancelInvoke(string methodName) { Host.CancelInvoke(this, methodName); }
-		public bool IsInvoking(string methodName) { return Host.IsInvoking(this, methodName); }
+		public void Invoke(string methodName, float time) { Host.AddInvoke(this, methodName, time); }
 
-		public static void print(object message) { Debug.Log(message); }
 	}
 
 	public class YieldInstruction { }
@@ -277,30 +236,16 @@ namespace UnityEngine
 		public WaitForSeconds(float seconds) { m_seconds = seconds; }
 	}
 
-	public class WaitForSecondsRealtime : YieldInstruction
-	{
-		internal float m_seconds;
-		public WaitForSecondsRealtime(float seconds) { m_seconds = seconds; }
-	}
-
-	public class WaitForEndOfFrame : YieldInstruction { }
 
 	public class AsyncOperation : YieldInstruction
 	{
 		internal int m_frames;
 		public bool isDone { get; internal set; }
 		public float progress { get; internal set; }
-		public bool allowSceneActivation { get; set; } = true;
 	}
 
 	[AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
 	[AttributeUsage(AttributeTargets.Field)] public class HideInInspector : Attribute { }
 	[AttributeUsage(AttributeTargets.Field)] public class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
-	[AttributeUsage(AttributeTargets.Field)] public class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
-	[AttributeUsage(AttributeTargets.Field)] public class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
-	[AttributeUsage(AttributeTargets.Field)] public class SpaceAttribute : Attribute { public SpaceAttribute() { } public SpaceAttribute(float height) { } }
-	[AttributeUsage(AttributeTargets.Field)] public class TextAreaAttribute : Attribute { public TextAreaAttribute() { } public TextAreaAttribute(int min, int max) { } }
-	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)] public class RequireComponent : Attribute { public RequireComponent(Type type) { } }
 	[AttributeUsage(AttributeTargets.Class)] public class ExecuteInEditMode : Attribute { }
-	[AttributeUsage(AttributeTargets.Class)] public class DisallowMultipleComponent : Attribute { }
 }

@@ -1,12 +1,11 @@
 // Stand-in for Unity: Transform and RectTransform, written from the project's callers.
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
 	public enum Space { World, Self }
 
-	public class Transform : Component, IEnumerable
+	public class Transform : Component
 	{
 		internal Transform m_parent;
 		internal readonly List<Transform> m_children = new List<Transform>();
@@ -16,12 +15,6 @@ namespace UnityEngine
 
 		public Transform parent { get { return m_parent; } set { SetParent(value, true); } }
 		public Transform root { get { var t = this; while (t.m_parent != null) t = t.m_parent; return t; } }
-		public int childCount { get { return m_children.Count; } }
-		public Transform GetChild(int i) { return m_children[i]; }
-		public IEnumerator GetEnumerator() { return new List<Transform>(m_children).GetEnumerator(); }
-		public int GetSiblingIndex() { return m_parent == null ? 0 : m_parent.m_children.IndexOf(this); }
-		public void SetAsLastSibling() { if (m_parent != null) { m_parent.m_children.Remove(this); m_parent.m_children.Add(this); } }
-		public void SetAsFirstSibling() { if (m_parent != null) { m_parent.m_children.Remove(this); m_parent.m_children.Insert(0, this); } }
 
 		public void SetParent(Transform p) { SetParent(p, true); }
 		public void SetParent(Transform p, bool worldPositionStays)
@@ -69,8 +62,6 @@ namespace UnityEngine
 			Vector3 v = Quaternion.Inverse(rotation) * (p - position), s = lossyScale;
 			return new Vector3(Div(v.x, s.x), Div(v.y, s.y), Div(v.z, s.z));
 		}
-		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
 
 		public void Translate(Vector3 v) { Translate(v, Space.Self); }
 		public void Translate(Vector3 v, Space space) { position += space == Space.Self ? rotation * v : v; }
@@ -84,12 +75,6 @@ namespace UnityEngine
 		}
 		public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
 		public void Rotate(Vector3 axis, float angle) { rotation = rotation * Quaternion.AngleAxis(angle, axis); }
-		public void RotateAround(Vector3 point, Vector3 axis, float angle)
-		{
-			var q = Quaternion.AngleAxis(angle, axis);
-			position = point + q * (position - point);
-			rotation = q * rotation;
-		}
 		public void LookAt(Transform target) { LookAt(target.position); }
 		public void LookAt(Vector3 target) { LookAt(target, Vector3.up); }
 		public void LookAt(Vector3 target, Vector3 up)
@@ -117,10 +102,5 @@ namespace UnityEngine
 	public class RectTransform : Transform
 	{
 		public Vector2 sizeDelta { get; set; } = new Vector2(100, 100);
-		public Vector2 anchoredPosition { get { return localPosition; } set { localPosition = new Vector3(value.x, value.y, localPosition.z); } }
-		public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
-		public Vector2 anchorMax { get; set; } = new Vector2(0.5f, 0.5f);
-		public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
-		public Rect rect { get { return new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y); } }
 	}
 }

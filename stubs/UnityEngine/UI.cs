@@ -18,8 +18,6 @@ namespace UnityEngine.Events
 	{
 		readonly List<UnityAction> m_calls = new List<UnityAction>();
 		public void AddListener(UnityAction call) { m_calls.Add(call); }
-		public void RemoveListener(UnityAction call) { m_calls.Remove(call); }
-		public void RemoveAllListeners() { m_calls.Clear(); }
 		public void Invoke() { foreach (var c in m_calls.ToArray()) c(); }
 		internal override UnityEventBase Copy() { var e = new UnityEvent(); e.m_calls.AddRange(m_calls); return e; }
 	}
@@ -28,8 +26,6 @@ namespace UnityEngine.Events
 	{
 		readonly List<UnityAction<T0>> m_calls = new List<UnityAction<T0>>();
 		public void AddListener(UnityAction<T0> call) { m_calls.Add(call); }
-		public void RemoveListener(UnityAction<T0> call) { m_calls.Remove(call); }
-		public void RemoveAllListeners() { m_calls.Clear(); }
 		public void Invoke(T0 arg) { foreach (var c in m_calls.ToArray()) c(arg); }
 		internal override UnityEventBase Copy() { var e = new UnityEvent<T0>(); e.m_calls.AddRange(m_calls); return e; }
 	}
@@ -48,8 +44,6 @@ namespace UnityEngine.EventSystems
 	{
 		public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
 		public Vector2 position { get; set; }
-		public int pointerId { get; set; }
-		public int clickCount { get; set; } = 1;
 	}
 
 	public struct RaycastResult
@@ -59,8 +53,6 @@ namespace UnityEngine.EventSystems
 
 	public interface IEventSystemHandler { }
 	public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
-	public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
-	public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
 	public interface ISubmitHandler : IEventSystemHandler { void OnSubmit(BaseEventData eventData); }
 
 	/// <summary>The event system exists, but has no UI hit test: nothing is under the pointer.</summary>
@@ -76,8 +68,6 @@ namespace UnityEngine.EventSystems
 			}
 			set { s_current = value; }
 		}
-		public GameObject currentSelectedGameObject { get; private set; }
-		public void SetSelectedGameObject(GameObject go) { currentSelectedGameObject = go; }
 		public bool IsPointerOverGameObject() { return false; }
 		public bool IsPointerOverGameObject(int pointerId) { return false; }
 		public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults) { }
@@ -91,44 +81,29 @@ namespace UnityEngine.UI
 	public class Graphic : UIBehaviour
 	{
 		public Color color { get; set; } = Color.white;
-		public bool raycastTarget { get; set; } = true;
 		public RectTransform rectTransform { get { return (RectTransform)transform; } }
 		public CanvasRenderer canvasRenderer
 		{
 			get { return GetComponent<CanvasRenderer>() ?? gameObject.AddComponent<CanvasRenderer>(); }
 		}
 		public Material material { get; set; }
-		public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) { canvasRenderer.SetAlpha(alpha); }
-		public void CrossFadeColor(Color c, float duration, bool ignoreTimeScale, bool useAlpha) { color = c; }
-		public virtual void SetAllDirty() { }
 	}
 
 	public class MaskableGraphic : Graphic { }
 
-	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
 
 	/// <summary>A label: a null text reads back as "".</summary>
 	public class Text : MaskableGraphic
 	{
 		string m_text = "";
 		public string text { get { return m_text; } set { m_text = value ?? ""; } }
-		public int fontSize { get; set; } = 14;
-		public TextAnchor alignment { get; set; }
 	}
 
 	public class Image : MaskableGraphic
 	{
 		public enum Type { Simple, Sliced, Tiled, Filled }
 		public Sprite sprite { get; set; }
-		public Sprite overrideSprite { get { return sprite; } set { sprite = value; } }
-		public float fillAmount { get; set; } = 1f;
 		public Type type { get; set; }
-		public bool preserveAspect { get; set; }
-	}
-
-	public class RawImage : MaskableGraphic
-	{
-		public Texture texture { get; set; }
 	}
 
 	/// <summary>A control; a disabled or inactive one ignores the player's press.</summary>
@@ -138,7 +113,6 @@ namespace UnityEngine.UI
 		public Graphic targetGraphic { get; set; }
 		public Image image { get { return targetGraphic as Image ?? GetComponent<Image>(); } set { targetGraphic = value; } }
 		public bool IsInteractable() { return interactable && enabled; }
-		public virtual void Select() { EventSystem.current.SetSelectedGameObject(gameObject); }
 	}
 
 	public class Button : Selectable, IPointerClickHandler, ISubmitHandler
@@ -150,18 +124,11 @@ namespace UnityEngine.UI
 		bool IsActive() { return IsInteractable() && gameObject.activeInHierarchy; }
 	}
 
-	public class ToggleGroup : UIBehaviour
-	{
-		public bool allowSwitchOff { get; set; }
-	}
-
 	public class Toggle : Selectable, IPointerClickHandler
 	{
 		public class ToggleEvent : UnityEvent<bool> { }
 		bool m_isOn;
 		public ToggleEvent onValueChanged { get; set; } = new ToggleEvent();
-		public ToggleGroup group { get; set; }
-		public Graphic graphic { get; set; }
 		public bool isOn
 		{
 			get { return m_isOn; }
@@ -169,16 +136,12 @@ namespace UnityEngine.UI
 			{
 				if (m_isOn == value) return;
 				m_isOn = value;
-				if (value && group != null)
-					foreach (var t in group.transform.GetComponentsInChildren<Toggle>(true))
-						if (t != this && t.group == group) t.isOn = false;
 				onValueChanged.Invoke(value);
 			}
 		}
 		public void OnPointerClick(PointerEventData eventData)
 		{
 			if (!IsInteractable() || !gameObject.activeInHierarchy) return;
-			if (isOn && group != null && !group.allowSwitchOff) return;
 			isOn = !isOn;
 		}
 	}
@@ -190,20 +153,17 @@ namespace UnityEngine.UI
 		public SliderEvent onValueChanged { get; set; } = new SliderEvent();
 		public float minValue { get; set; } = 0f;
 		public float maxValue { get; set; } = 1f;
-		public bool wholeNumbers { get; set; }
 		public float value
 		{
 			get { return m_value; }
 			set
 			{
 				float v = Mathf.Clamp(value, minValue, maxValue);
-				if (wholeNumbers) v = Mathf.Round(v);
 				if (v == m_value) return;
 				m_value = v;
 				onValueChanged.Invoke(v);
 			}
 		}
-		public float normalizedValue { get { return maxValue == minValue ? 0 : (value - minValue) / (maxValue - minValue); } set { this.value = minValue + value * (maxValue - minValue); } }
 	}
 
 	public class Scrollbar : Selectable
@@ -224,15 +184,4 @@ namespace UnityEngine.UI
 			}
 		}
 	}
-
-	public class ScrollRect : UIBehaviour
-	{
-		public RectTransform content { get; set; }
-		public float verticalNormalizedPosition { get; set; }
-		public float horizontalNormalizedPosition { get; set; }
-	}
-
-	public class LayoutElement : UIBehaviour { }
-	public class CanvasScaler : UIBehaviour { }
-	public class GraphicRaycaster : UIBehaviour { }
 }

@@ -119,13 +119,12 @@ public static class Build
 		return sprites;
 	}
 
-	/// <summary>A placeholder sound: an AudioSource (not playing on awake unless asked) with a named clip.</summary>
-	public static AudioSource Sound(string name, Transform parent, bool playOnAwake = false, float length = 1f)
+	/// <summary>A sound prefab: it plays its placeholder clip, named as the prefab, when instantiated.</summary>
+	public static GameObject SoundPrefab(string name)
 	{
-		var s = Obj(name, parent).AddComponent<AudioSource>();
-		s.clip = AudioClip.Create(name, length);
-		s.playOnAwake = playOnAwake;
-		return s;
+		var source = Prefab(name).AddComponent<AudioSource>();
+		source.clip = AudioClip.Create(name, 1f);
+		return source.gameObject;
 	}
 
 	public static AnimationCurve Curve(float from, float to) { return AnimationCurve.Linear(0, from, 1, to); }

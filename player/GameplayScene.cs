@@ -39,12 +39,12 @@ public static partial class GameplayScene
 		var sounds = Build.Comp<AudioSourcesInGameManager>("AudioSourcesInGameManager", null);
 		string[] slots = { "Music", "ButtonPause", "ButtonRepeat1", "ButtonRepeat2", "ButtonDefault", "Perfect", "Good", "Nice",
 			"Bad", "Bang", "Bang2", "Bang3", "Home", "Resume", "NewItem", "NowYou" };
-		sounds.soundObjects = Array.ConvertAll(slots, SoundPrefab);
+		sounds.soundObjects = Array.ConvertAll(slots, Build.SoundPrefab);
 
 		var audio = Build.Comp<GameplayAudioManager>("GameplayAudioManager", null);
 		Build.Set(audio, "_audioSourcesManager", sounds);
-		Build.Set(audio, "_metronomeSoundPrefab", SoundPrefab("Metronome"));
-		Build.Set(audio, "_badMetronomeSoundPrefab", SoundPrefab("BadMetronome"));
+		Build.Set(audio, "_metronomeSoundPrefab", Build.SoundPrefab("Metronome"));
+		Build.Set(audio, "_badMetronomeSoundPrefab", Build.SoundPrefab("BadMetronome"));
 
 		var foreground = CameraForeground();
 
@@ -76,15 +76,7 @@ public static partial class GameplayScene
 		if (Resources.Load("Instruments/0/Tone_0_1") != null) return;
 		for (int i = 0; i < GameData.eMaxInstruments; i++)
 			for (int n = 1; n <= 25; n++)
-				Resources.Register("Instruments/" + i + "/Tone_" + i + "_" + n, SoundPrefab("Tone_" + i + "_" + n));
-	}
-
-	/// <summary>A sound prefab: it plays its placeholder clip when instantiated.</summary>
-	static GameObject SoundPrefab(string name)
-	{
-		var source = Build.Prefab(name).AddComponent<AudioSource>();
-		source.clip = AudioClip.Create(name, 1f);
-		return source.gameObject;
+				Resources.Register("Instruments/" + i + "/Tone_" + i + "_" + n, Build.SoundPrefab("Tone_" + i + "_" + n));
 	}
 
 	static GameObject Effect(string name)

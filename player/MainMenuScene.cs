@@ -1,3 +1,4 @@
+using System;
 using UnityEngine;
 
 /// <summary>
@@ -66,13 +67,7 @@ public static partial class MainMenuScene
 		music.clip = AudioClip.Create(SoundNames[0], 120f);
 		music.loop = true;
 		var manager = go.AddComponent<AudioSourcesManager>();
-		manager.soundObjects = new GameObject[SoundNames.Length];
-		for (int i = 0; i < SoundNames.Length; i++)
-		{
-			var prefab = Build.Prefab("Sound_" + SoundNames[i], typeof(AudioSource));
-			prefab.GetComponent<AudioSource>().clip = AudioClip.Create(SoundNames[i], 1f);
-			manager.soundObjects[i] = prefab;
-		}
+		manager.soundObjects = Array.ConvertAll(SoundNames, Build.SoundPrefab);
 		return manager;
 	}
 

@@ -31,10 +31,9 @@ public static partial class GameplayScene
 		Build.Set(gameplay, "_tempoBadParticlePrefab", particles[5]);
 		Build.Set(gameplay, "_intervalParticleBehaviourPrefab", interval);
 
-		// The scene's debug settings: the guide and the tap-counting switch also run with a profile from the menu.
+		// The scene's debug setting: the cheats also run with a profile from the menu.
 		var cheats = Build.Comp<CheatsDisplayManager>("Cheats", null);
 		Build.Set(cheats, "_allowCheatsFromMainMenu", true);
-		Build.Set(cheats, "_ignoreTapsCounting", true);
 
 		var sounds = Build.Comp<AudioSourcesInGameManager>("AudioSourcesInGameManager", null);
 		string[] slots = { "Music", "ButtonPause", "ButtonRepeat1", "ButtonRepeat2", "ButtonDefault", "Perfect", "Good", "Nice",

@@ -351,6 +351,7 @@ public class GameplayTests
 	public void InTheEditorTheSameNoteRepeatsAndTheCheatsCompleteTheLevel()
 	{
 		var gp = Level(0, 5, true);
+		Build.Set(UnityEngine.Object.FindObjectOfType<CheatsDisplayManager>(), "_ignoreTapsCounting", true);
 		ToUser(gp);
 		TestGame.Output.Clear();
 		TestGame.Run("tap 640 360", "tap 563.2 360", "tap 563.2 360", "tap 563.2 360");
@@ -366,9 +367,8 @@ public class GameplayTests
 		Assert.Equal(6, GameData.SelectedLevel);
 		Assert.Equal(1, Count("scene: Gameplay"));
 
-		// The cheat mode stays on: with taps counted again, a level of wrong taps still scores perfect.
+		// The cheat mode stays on: with the scene's own setting taps count, and a level of wrong taps still scores perfect.
 		gp = GamePlayScript.Instance;
-		Build.Set(UnityEngine.Object.FindObjectOfType<CheatsDisplayManager>(), "_ignoreTapsCounting", false);
 		ToUser(gp);
 		Play(gp, 1, 2, 3, 4, 5, 6);
 		TestGame.Run("wait 3.5");

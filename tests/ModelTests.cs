@@ -236,7 +236,7 @@ public class ModelTests
 		TestGame.Fresh();
 		var bytes = Chunk("MThd", "0001 0002 0060").Concat(Chunk("XTRA", "0102"))
 			.Concat(Chunk("MTrk", "00FF510307A120 00FF030454756E65 00FF580404021808 00FF2F00"))
-			.Concat(Chunk("MTrk", "00C105 00913C64 603E64 8100813C00 00B10764 00F0034312F7 00FF2F00")).ToArray();
+			.Concat(Chunk("MTrk", "00C105 00913C64 603E00 81003C64 00813C00 00B10764 00F0034312F7 00FF2F00")).ToArray();
 		Resources.Register("Midi/test", new TextAsset(bytes));
 		Resources.Register("Midi/bad", new TextAsset(Chunk("MTrk", "00FF2F00")));
 
@@ -255,14 +255,15 @@ public class ModelTests
 		Assert.Equal("MetaEvent: EndOfTrack", meta[3].ToString());
 
 		var notes = midi.Tracks[1].MidiEvents;
-		Assert.Equal(new[] { 0, 0, 96, 128, 0, 0, 0 }, notes.Select(e => e.DeltaTime));
-		Assert.Equal(new[] { 0xC0, 0x90, 0x90, 0x80, 0xB0, 0xF0, 0xFF }, notes.Select(e => e.Command));
-		Assert.Equal(new[] { 1, 1, 1, 1, 1, -1, -1 }, notes.Select(e => e.Channel));
-		Assert.Equal(new[] { 5, 60, 62, 60, 7 }, notes.Take(5).Select(e => e.Data1));
-		Assert.Equal(new[] { 0, 100, 100, 0, 100 }, notes.Take(5).Select(e => e.Data2));
-		Assert.Equal("MidiEvent: NoteOn", notes[2].ToString());
-		Assert.Equal("MidiEvent: Controller(VolumeCoarse)", notes[4].ToString());
-		var sysex = Assert.IsType<SystemExclusiveEvent>(notes[5]);
+		// A note-on of velocity 0 under running status is read as a note-off; the running status stays the note-on's.
+		Assert.Equal(new[] { 0, 0, 96, 128, 0, 0, 0, 0 }, notes.Select(e => e.DeltaTime));
+		Assert.Equal(new[] { 0xC0, 0x90, 0x80, 0x90, 0x80, 0xB0, 0xF0, 0xFF }, notes.Select(e => e.Command));
+		Assert.Equal(new[] { 1, 1, 1, 1, 1, 1, -1, -1 }, notes.Select(e => e.Channel));
+		Assert.Equal(new[] { 5, 60, 62, 60, 60, 7 }, notes.Take(6).Select(e => e.Data1));
+		Assert.Equal(new[] { 0, 100, 0, 100, 0, 100 }, notes.Take(6).Select(e => e.Data2));
+		Assert.Equal("MidiEvent: NoteOn", notes[3].ToString());
+		Assert.Equal("MidiEvent: Controller(VolumeCoarse)", notes[5].ToString());
+		var sysex = Assert.IsType<SystemExclusiveEvent>(notes[6]);
 		Assert.Equal(0x43, sysex.ManufacturerId);
 		Assert.Equal("SystemCommon: SystemExclusive", sysex.ToString());
 

@@ -6,11 +6,11 @@ namespace AudioSynthesis.Midi
 {
 	/// <summary>
 	/// A standard MIDI file read from the TextAsset at a Resources path (Unity keeps a binary file as
-	/// a .bytes TextAsset). Channel messages, running status included, become MidiEvent; the meta
-	/// events whose payload is one number (sequence number, channel prefix, port, tempo) become
-	/// MetaNumberEvent, text metas (0x01-0x0F) MetaTextEvent and the other metas MetaDataEvent;
-	/// 0xF0 and 0xF7 messages become SystemExclusiveEvent. Chunks other than MThd and MTrk are
-	/// skipped.
+	/// a .bytes TextAsset). Channel messages, running status included, become MidiEvent (a note-on
+	/// of velocity 0 as a note-off); the meta events whose payload is one number (sequence number,
+	/// channel prefix, port, tempo) become MetaNumberEvent, text metas (0x01-0x0F) MetaTextEvent
+	/// and the other metas MetaDataEvent; 0xF0 and 0xF7 messages become SystemExclusiveEvent.
+	/// Chunks other than MThd and MTrk are skipped.
 	/// </summary>
 	public class MidiFile
 	{
@@ -103,7 +103,9 @@ namespace AudioSynthesis.Midi
 					var command = status & 0xF0;
 					if (command != 0xC0 && command != 0xD0)
 						data2 = ReadByte(data, ref pos, end);
-					events.Add(new MidiEvent(delta, status, data1, data2));
+					// A note-on of velocity 0 ends the note: it is read as the note-off of its channel.
+					var eventStatus = command == 0x90 && data2 == 0 ? (byte) (0x80 | (status & 0x0F)) : status;
+					events.Add(new MidiEvent(delta, eventStatus, data1, data2));
 				}
 				else if (status == 0xFF)
 				{

@@ -51,9 +51,9 @@ public class FPS : MonoBehaviour
 	void Update ()
 	{
 		timeleft -= Time.deltaTime;
-		// Sums instantaneous frame rates scaled by timeScale, so the average drops with slow
-		// motion and is zero while paused.
-		accum += Time.timeScale / Time.deltaTime;
+		// Sums instantaneous frame rates in real time, so slow motion and pauses leave them as
+		// they are.
+		accum += 1.0f / Time.unscaledDeltaTime;
 		++frames;
 		
 		// Interval ended - update GUI text and start new interval

@@ -160,12 +160,11 @@ public class GalaxyObjectScript : MonoBehaviour
 					return 0;
 				}
 				
-				fScale = animFadeInOut.Evaluate (1 - (fCurrentTimeInOut / fMaxTimeInOut));
+				fScale = animFadeInOut.Evaluate (1 - (fCurrentTimeInOut / fMaxTimeInOut)) * maxScale;
 				
 			}
 			
-			// Fade-out is not multiplied by maxScale, unlike fade-in, so it starts at full
-			// maxScale and then follows the raw curve.
+			// Like fade-in, the curve is multiplied by maxScale.
 			return fScale;
 		}
 

@@ -222,6 +222,7 @@ public class GalaxyRotorScript : MonoBehaviour
 				IsPointerOverUIObject(touch.Position.x, touch.Position.y))
 			{
 				// Touch is over UI
+				_touched = false;
 				return;
 			}
 
@@ -333,11 +334,17 @@ public class GalaxyRotorScript : MonoBehaviour
 			{
 				int newIndex = (int)Mathf.RoundToInt(_currentAngleY / 90.0f);
 				float selectedAngle = _selectedGalaxy * 90;
+				// The selected angle is taken on the same turn as the rotor, e.g. 360 for the
+				// first galaxy when the rotor stands at 350.
+				if (_currentAngleY - selectedAngle > 180.0f)
+					selectedAngle += 360.0f;
+				else if (selectedAngle - _currentAngleY > 180.0f)
+					selectedAngle -= 360.0f;
 
 				if (_lastDir < 0)
 				{
 
-					if (_currentAngleY < (selectedAngle == 0 ? 360.0f : selectedAngle) - _galaxyAngleMargin)
+					if (_currentAngleY < selectedAngle - _galaxyAngleMargin)
 						newIndex = _selectedGalaxy - 1;
 				}
 				else if (_lastDir > 0)

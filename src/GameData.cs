@@ -147,10 +147,11 @@ public class GameData
 		Debug.Log("ReadData from " + Application.persistentDataPath + "/gamedata.dat");
 		if (File.Exists(Application.persistentDataPath + "/gamedata.dat"))
 		{
+			FileStream fs = null;
 			try
 			{
 				BinaryFormatter bf = new BinaryFormatter();
-				FileStream fs = File.Open(Application.persistentDataPath + "/gamedata.dat", FileMode.Open);
+				fs = File.Open(Application.persistentDataPath + "/gamedata.dat", FileMode.Open);
 
 				// Read current language 
 				CurrentLanguageName = (string)bf.Deserialize(fs);
@@ -176,6 +177,8 @@ public class GameData
 			}
 			catch (Exception)
 			{
+				if (fs != null)
+					fs.Close();
 			}
 		}
 		else
@@ -618,14 +621,14 @@ public class GameData
 			}
 			xn = xnParams.SelectSingleNode("MaxErrorMargin");
 			if (xn != null)
-				maxErrorMargin = float.Parse(xn.InnerText);
+				maxErrorMargin = float.Parse(xn.InnerText, System.Globalization.CultureInfo.InvariantCulture);
 			for (int i = 0; i < nrOfTresholds; i++)
 			{
 				string strNode = "ScreenToneRange"+(i+1);
 				xn = xnParams.SelectSingleNode(strNode);
 				if (xn != null)
 				{
-					float nValue = float.Parse(xn.InnerText);
+					float nValue = float.Parse(xn.InnerText, System.Globalization.CultureInfo.InvariantCulture);
 					tresholdsSize[i] = nValue;
 				}
 			}

@@ -202,6 +202,11 @@ public class GamePlayScript : SingletonMonoBehaviour<GamePlayScript>
         GameplayAudioManager.Instance.PreloadInstrument(GameData.GetSelectedInstrument());
     }
 
+    private void OnDestroy()
+    {
+        GameData.CharacterChanged -= OnCharacterChanged;
+    }
+
     #endregion
 
     #region Initialization methods
@@ -292,7 +297,7 @@ public class GamePlayScript : SingletonMonoBehaviour<GamePlayScript>
 
         TransposeTo25Tones();
 
-        //If the selected version has tempo - find the following tempo track and read from it the beat time and Mod.
+        //If the selected version has tempo - read the beat time and Mod from the melody track.
         //Only for the Medium version.
         if (m_bVersionWithTempo)
         {
@@ -304,7 +309,7 @@ public class GamePlayScript : SingletonMonoBehaviour<GamePlayScript>
             if (song.Tracks.Length <= 1)
                 UnityEngine.Debug.LogError("Current song probably has only one track, please check the midi file.");
 
-            for (var j = firstNonZeroIndex; j < song.Tracks[activeTrack | 1].MidiEvents.Length; j++)
+            for (var j = firstNonZeroIndex; j < song.Tracks[activeTrack].MidiEvents.Length; j++)
             {
                 ticksNow += song.Tracks[activeTrack].MidiEvents[j].DeltaTime;
                 if (song.Tracks[activeTrack].MidiEvents[j].Command == 0x90)
@@ -804,7 +809,7 @@ public class GamePlayScript : SingletonMonoBehaviour<GamePlayScript>
         else { StopTouchParticle(); }
 
         var isMetronomeCorrect = true;
-        var isSingleTap = true;
+        var isSingleTap = false;
 
         if (m_bVersionWithTempo)
         {
@@ -967,6 +972,8 @@ public class GamePlayScript : SingletonMonoBehaviour<GamePlayScript>
                 // A repeated note inside the window is accepted whichever way the tap moved.
                 if (newSoundIndex == lastSoundIndex) //gdy nie wiemy czy nie bedzie 1 na 1 - i dajemy szanse samemu
                     bIsToneTapCorrect = true;
+                // The window's centre on the melody's side, for the correct-position hint.
+                fCenterOfMatchingTap = LastTapPosition + Mathf.Sign(newSoundIndex - lastSoundIndex) * (tapDistanceMinRange + tapDistanceMaxRange) / 2 * Screen.width;
             }
             else
             {
@@ -1041,7 +1048,7 @@ public class GamePlayScript : SingletonMonoBehaviour<GamePlayScript>
                 PlayBadTone(m_CurrentMelody[m_nCurrentItem].m_nSoundIndex);
         }
         bool bIsMetronomeCorrect = false;
-        bool bIsSingleTap = true;
+        bool bIsSingleTap = false;
         if (!m_bVersionWithTempo)
         {
             bIsMetronomeCorrect = true;

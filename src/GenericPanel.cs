@@ -9,6 +9,8 @@ public class GenericPanel : MonoBehaviour
 {
     public static float m_fGlobalDelay = 0f;
     public static GenericPanel CurrentPanel;
+    // The frame whose Escape has been handled, so the panel made current by it does not go back too.
+    private static int m_nEscapeFrame = -1;
     public bool isPopup = false;
     public GenericPanel BackPanel;
     protected float m_fTime;
@@ -108,8 +110,9 @@ public class GenericPanel : MonoBehaviour
         // Unscaled time keeps fades and delays running while the game is paused.
         m_fTime += Time.unscaledDeltaTime;
 
-        if (CurrentPanel == this && Input.GetKeyDown(KeyCode.Escape))
+        if (CurrentPanel == this && Input.GetKeyDown(KeyCode.Escape) && m_nEscapeFrame != Time.frameCount)
         {
+            m_nEscapeFrame = Time.frameCount;
             Back();
         }
 

@@ -57,6 +57,7 @@ public class MusicalScoreManager : MonoBehaviour
 
 	public void HideMusicalScore()
 	{
+		ClearNotes();
 		gameObject.SetActive(false);
 	}
 

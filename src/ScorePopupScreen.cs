@@ -314,7 +314,7 @@ public class ScorePopupScreen : GenericPanel
     		replayButton.enabled = false;
     	}
 
-		Invoke("OnNextInternal" , 0.7f);
+		StartCoroutine(InvokeRealTimeHelper(OnNextInternal, 0.7f));
     }
 
 	public void OnNextInternal ()

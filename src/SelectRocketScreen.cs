@@ -58,6 +58,7 @@ public class SelectRocketScreen : GenericPanel
 
         _selectedCharacterIndex = GameData.GetSelectedInstrument();
         _previouslySelectedCharacter = _selectedCharacterIndex;
+        _acceptButton.gameObject.SetActive(CharacterAvailable(_selectedCharacterIndex));
         CameraForeground.gameObject.SetActive(true);
         CameraForeground.SetStartAnimation(_selectedCharacterIndex, CameraForegroundScript.eAnimation_Idle);
 

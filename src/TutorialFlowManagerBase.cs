@@ -111,7 +111,8 @@ public abstract class TutorialFlowManagerBase
     {
         if (_tutorialFlowCoroutine != null)
         {
-            TutorialViewManager.StopCoroutine(_tutorialFlowCoroutine);
+            // Stops the waits the flow started as well, so none of them ends on the reset count.
+            TutorialViewManager.StopAllCoroutines();
         }
 
         // FinishTutorial disables tap locking, so _canLockTaps has to be re-enabled after it, not

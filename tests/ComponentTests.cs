@@ -347,5 +347,11 @@ public class ComponentTests
 		text.text = "";
 		Host.Run(0.5f);
 		Assert.Equal("", text.text);
+		// Frames with the game paused count at their real rate.
+		Time.timeScale = 0;
+		Host.Run(0.1f);
+		Time.timeScale = 1;
+		Host.Run(0.6f);
+		Assert.Equal("FPS: 50", text.text);
 	}
 }

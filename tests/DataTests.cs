@@ -85,9 +85,13 @@ public class DataTests
 		var english = LocalizationParameters.LocalizationFolderPath + "English.txt";
 		Directory.CreateDirectory(LocalizationParameters.LocalizationFolderPath);
 		File.WriteAllText(english, "LanguageName=English\nMenuOptions=Edited\n");
+		// A further file with a blank line, an equals sign in a value and a key given twice.
+		File.WriteAllText(LocalizationParameters.LocalizationFolderPath + "Extra.txt", "LanguageName=Extra\n\nMenuCredits=1 + 1 = 2\nMenuOptions=A\nMenuOptions=B\n");
 		LocalizationManager.Initialize();
 		Assert.Equal(Resources.Load<TextAsset>("Localization/English").text, File.ReadAllText(english));
-		Assert.Equal(new[] { "English", "Polski" }, LocalizationManager.GetAvailableLanguages().OrderBy(l => l));
+		Assert.Equal(new[] { "English", "Extra", "Polski" }, LocalizationManager.GetAvailableLanguages().OrderBy(l => l));
+		Assert.Equal("1 + 1 = 2", LocalizationManager.Localizations["Extra"]["MenuCredits"]);
+		Assert.Equal("B", LocalizationManager.Localizations["Extra"]["MenuOptions"]);
 
 		Assert.Equal("Options", LocalizationManager.GetTranslation("MenuOptions"));
 		Assert.Equal("NoSuchKey", LocalizationManager.GetTranslation(" NoSuchKey "));

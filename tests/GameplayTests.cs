@@ -10,7 +10,7 @@ using Xunit;
 public class GameplayTests
 {
 	/// <summary>GameData as the menu leaves it when Play is pressed, then the scene loaded as the menu loads it.</summary>
-	static GamePlayScript Level(int galaxy, int level, bool editor = false)
+	static GamePlayScript Level(int galaxy, int level, bool editor = false, byte[] midi = null)
 	{
 		TestGame.Fresh();
 		Player.Start();
@@ -27,6 +27,7 @@ public class GameplayTests
 		GameData.SelectedLevel = level;
 		GameData.m_bTempoVersion = galaxy % 2 == 1;
 		GameData.m_bIntervalVersion = galaxy >= 2;
+		if (midi != null) Resources.Register("Midi/" + GameData.CurrentSongData.FileName, new TextAsset(midi));
 		LoadingSceneManager.LoadLevel(SceneNames.GameplayScene);
 		TestGame.Run("wait 0.12");
 		return GamePlayScript.Instance;
@@ -130,6 +131,36 @@ public class GameplayTests
 		// 350 px is off the window but within its widening.
 		TestGame.Run("click RepeatUser", "tap 100 360", "tap 450 360", "tap 450 360", "tap 300 360");
 		Assert.Equal("4 / 4", Text("Stats"));
+
+		// A tap the window's width the wrong way: the correct place is shown 300 px right of the last tap.
+		gp = Level(2, 4);
+		GameData.m_bShowCorrect = true;
+		ToUser(gp);
+		TestGame.Run("tap 500 360", "tap 200 360");
+		Assert.Equal("1 / 4", Text("Stats"));
+		Assert.Contains(UnityEngine.Object.FindObjectsOfType<Transform>(), t => t.name == "GoodParticle(Clone)" && Math.Abs(t.position.x - 160 / 72f) < 0.01f);
+		NoExceptions();
+	}
+
+	[Fact]
+	public void ARhythmSongOnOneTrackKeepsItsBeatAndAnOffBeatTapCountsAsWrong()
+	{
+		// One track: tempo, then C D E a second apart, so the beat is 0.5 s. The metronome is switched on.
+		var midi = ModelTests.Chunk("MThd", "0000 0001 01E0").Concat(ModelTests.Chunk("MTrk",
+			"00FF510307A120 00903C64 8740803C00 00903E64 8740803E00 00904064 8740804000 00FF2F00")).ToArray();
+		var gp = Level(1, 5, false, midi);
+		TestGame.Run("click Metronome");
+		ToUser(gp);
+		Assert.Equal(0.5f, (float)Build.Get(gp, "m_fBeatTime"), 3);
+		Func<float> beat = () => (float)Build.Get(gp, "m_fCurrentBeatTime");
+		// Between two ticks, a second apart as the melody: the spacing is right, the beat is not.
+		Until(() => Math.Abs(beat() - 0.25f) < 0.02f);
+		TestGame.Run("tap 640 360", "wait 0.96", "tap 740 360");
+		Assert.Equal("0 / 3", Text("Stats"));
+		TestGame.Run("click RepeatUser");
+		Until(() => beat() < 0.03f);
+		TestGame.Run("tap 640 360", "wait 0.96", "tap 740 360");
+		Assert.Equal("2 / 3", Text("Stats"));
 		NoExceptions();
 	}
 
@@ -166,6 +197,8 @@ public class GameplayTests
 		GameData.Init();
 		Assert.Equal(3, GameData.GetLevelStars(0, 5));
 
+		// Next loads the level even while the game stands paused.
+		Time.timeScale = 0;
 		TestGame.Run("click Next", "click Next", "wait 1");
 		Assert.Equal(2, Count("scene: Gameplay"));
 		Assert.Equal(6, GameData.SelectedLevel);
@@ -345,6 +378,16 @@ public class GameplayTests
 		TestGame.Run("wait 3.5");
 		Assert.Equal("PERFECT!", Text("Verdict"));
 		NoExceptions();
+	}
+
+	[Fact]
+	public void RepeatAtALaterTutorialPopupStartsTheTutorialOverAndKeepsTheGameHeld()
+	{
+		var gp = Level(2, 0);
+		TestGame.Run("wait 1", "click Confirm", "wait 0.1", "click Repeat", "wait 0.1");
+		Assert.Equal("TutorialInfoIntervals1".Translate(), Text("TutorialText"));
+		Assert.Equal(GameModeType.Paused, gp.CurrentGameMode);
+		Assert.True(gp.IgnoreTaps);
 	}
 
 	[Fact]

@@ -187,6 +187,21 @@ public class MainMenuTests
 		Assert.Equal(interval, GameData.m_bIntervalVersion);
 	}
 
+	[Theory]
+	[InlineData(340, 360)]
+	[InlineData(940, 920)]
+	public void ADragTurnedBackALittleFromTheFirstGalaxyStaysOnIt(float x, float back)
+	{
+		// 11.7 degrees one way, then 0.8 back, in one touch.
+		ToGalaxies();
+		Host.Frame(() => TouchScript.TouchManager.Instance.BeginTouch(0, new Vector2(640, 360)));
+		Host.Frame(() => TouchScript.TouchManager.Instance.MoveTouch(0, new Vector2(x, 360)));
+		Host.Frame(() => TouchScript.TouchManager.Instance.MoveTouch(0, new Vector2(back, 360)));
+		Host.Frame(() => TouchScript.TouchManager.Instance.EndTouch(0, new Vector2(back, 360)));
+		TestGame.Run("wait 2", "tap 640 360");
+		Assert.Equal(0, GameData.SelectedGalaxy);
+	}
+
 	[Fact]
 	public void LevelViewShowsTheSongAndPlayLoadsGameplayBlockingBack()
 	{

@@ -224,7 +224,7 @@ public class ModelTests
 
 	static byte[] Hex(string hex) { return Convert.FromHexString(hex.Replace(" ", "")); }
 
-	static byte[] Chunk(string id, string hex)
+	internal static byte[] Chunk(string id, string hex)
 	{
 		var body = Hex(hex);
 		return Encoding.ASCII.GetBytes(id).Concat(BitConverter.GetBytes(BinaryPrimitives.ReverseEndianness(body.Length))).Concat(body).ToArray();
@@ -312,10 +312,10 @@ public class ModelTests
 			Assert.Equal(2, new List<string>(s).GetRandomElements(2).Distinct().Count());
 		}
 		Assert.Equal(6, s.GetRandomElements(6, false).Length);
-		// Every copy of a pick leaves the array, so with duplicates the last picks are empty.
-		Assert.Null(new[] { "a", "a", "b" }.GetRandomElements(3)[2]);
+		// A shuffle keeps every copy of a duplicate and leaves the caller's list as it was.
+		Assert.Equal(new[] { "a", "a", "b" }, new[] { "a", "a", "b" }.GetRandomElements(3).OrderBy(x => x));
 		var list = new List<string> { "a", "a", "b" };
 		Assert.Equal(new[] { "a", "a", "b" }, list.GetRandomElements(3).OrderBy(x => x));
-		Assert.Empty(list);
+		Assert.Equal(new[] { "a", "a", "b" }, list);
 	}
 }

@@ -66,9 +66,10 @@ public class StartTests
 		Host.Scenes["Panels"] = () =>
 		{
 			var canvas = Build.Canvas("Canvas");
+			// The popup updates before the panels beneath it.
+			popup = Build.Panel<GenericPanel>("Popup", canvas.transform);
 			first = Build.Panel<GenericPanel>("First", canvas.transform, true);
 			second = Build.Panel<GenericPanel>("Second", canvas.transform);
-			popup = Build.Panel<GenericPanel>("Popup", canvas.transform);
 			popup.isPopup = true;
 		};
 		Host.LoadScene("Panels", false);

@@ -57,6 +57,7 @@ namespace UnityEngine
 		public static float unscaledDeltaTime { get { return s_unscaled; } }
 		public static float fixedDeltaTime { get; set; } = Host.FrameStep;
 		public static float time { get; private set; }
+		public static int frameCount { get { return Host.FrameCount; } }
 
 		internal static void Advance(float step)
 		{

@@ -211,6 +211,7 @@ namespace UnityEngine
 		public Coroutine StartCoroutine(string methodName) { return StartCoroutine((IEnumerator)Host.Call(this, methodName, new object[0])); }
 		public void StopCoroutine(Coroutine routine) { Host.StopCoroutine(this, routine); }
 		public void StopCoroutine(IEnumerator routine) { Host.StopCoroutine(this, routine); }
+		public void StopAllCoroutines() { Host.StopCoroutine(this, null); }
 
 		public void Invoke(string methodName, float time) { Host.AddInvoke(this, methodName, time); }
 

@@ -195,11 +195,10 @@ namespace Assets.Scripts.Extensions
                 T[] shuffledArray = new T[collectionLength];
                 for(int i = 0; i < collectionLength; i++)
                 {
-                    T pickedValue = thisArray.GetRandomElement<T>();
-                    shuffledArray[i] = pickedValue;
-                    // Removes every copy of the picked value, so with duplicates the source runs
-                    // out early and later picks become default(T).
-                    thisArray = thisArray.Remove<T>(pickedValue);
+                    int pickedIndex = UnityEngine.Random.Range(0, thisArray.Length);
+                    shuffledArray[i] = thisArray[pickedIndex];
+                    // Removes the picked slot only, so duplicates all end up in the result.
+                    thisArray = thisArray.Remove<T>(pickedIndex);
                 }
 
                 return shuffledArray;
@@ -232,9 +231,10 @@ namespace Assets.Scripts.Extensions
 
         public static List<T> GetRandomElements<T>(this List<T> thisList, int numberOfElements, bool exclusivePicksOnly = true)
         {
-            // Unlike the array overload, this path empties the caller's list.
+            // Picks from a copy, so the caller's list is left as it was.
             if(exclusivePicksOnly && numberOfElements >= thisList.Count)
             {
+                thisList = new List<T>(thisList);
                 List<T> shuffledList = new List<T>(thisList.Count);
                 while(thisList.Count > 0)
                 {

@@ -112,13 +112,16 @@ namespace Assets.Scripts.Settings
 
         private static Dictionary<string, string> GetTranslations(string translationFileContent)
         {
-            var splittedContent = translationFileContent.Split(new string[] { "=", char.ConvertFromUtf32(10) }, System.StringSplitOptions.None);
+            var splittedContent = translationFileContent.Split(new string[] { char.ConvertFromUtf32(10) }, System.StringSplitOptions.None);
             var dictionary = new Dictionary<string, string>();
-            for(int i = 0; i < splittedContent.Length; i += 2)
+            for(int i = 0; i < splittedContent.Length; i++)
             {
-                if(!string.IsNullOrEmpty(splittedContent[i]))
+                // Each line is a key and its value, split at the first equals sign; a later line
+                // with the same key replaces the earlier one.
+                int separatorIndex = splittedContent[i].IndexOf('=');
+                if(separatorIndex > 0)
                 {
-                    dictionary.Add(splittedContent[i].Trim(), splittedContent[i + 1].Trim());
+                    dictionary[splittedContent[i].Substring(0, separatorIndex).Trim()] = splittedContent[i].Substring(separatorIndex + 1).Trim();
                 }
             }
 

@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using TouchScript;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -194,10 +195,10 @@ public class MainMenuTests
 	{
 		// 11.7 degrees one way, then 0.8 back, in one touch.
 		ToGalaxies();
-		Host.Frame(() => TouchScript.TouchManager.Instance.BeginTouch(0, new Vector2(640, 360)));
-		Host.Frame(() => TouchScript.TouchManager.Instance.MoveTouch(0, new Vector2(x, 360)));
-		Host.Frame(() => TouchScript.TouchManager.Instance.MoveTouch(0, new Vector2(back, 360)));
-		Host.Frame(() => TouchScript.TouchManager.Instance.EndTouch(0, new Vector2(back, 360)));
+		Host.Frame(() => TouchManager.Instance.BeginTouch(0, new Vector2(640, 360)));
+		Host.Frame(() => TouchManager.Instance.MoveTouch(0, new Vector2(x, 360)));
+		Host.Frame(() => TouchManager.Instance.MoveTouch(0, new Vector2(back, 360)));
+		Host.Frame(() => TouchManager.Instance.EndTouch(0, new Vector2(back, 360)));
 		TestGame.Run("wait 2", "tap 640 360");
 		Assert.Equal(0, GameData.SelectedGalaxy);
 	}

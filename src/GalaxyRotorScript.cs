@@ -332,7 +332,7 @@ public class GalaxyRotorScript : MonoBehaviour
 			}
 			else
 			{
-				int newIndex = (int)Mathf.RoundToInt(_currentAngleY / 90.0f);
+				int newIndex = Mathf.RoundToInt(_currentAngleY / 90.0f);
 				float selectedAngle = _selectedGalaxy * 90;
 				// The selected angle is taken on the same turn as the rotor, e.g. 360 for the
 				// first galaxy when the rotor stands at 350.

@@ -4,7 +4,7 @@ public class ParticleUIScript : MonoBehaviour {
 	
 	// Use this for initialization
 	void Start () {
-		ParticleSystem ps =  this.GetComponent<ParticleSystem>() as ParticleSystem;
+		ParticleSystem ps =  this.GetComponent<ParticleSystem>();
 		// Both lookups return this object's renderer, and the "UI" layer orders particles against
 		// other sorted sprites.
 		ps.GetComponent<Renderer>().sortingLayerName = "UI";

@@ -26,8 +26,8 @@ public class ToneObjectScript : MonoBehaviour {
 		// ratio.
 		fHeight = fWidth;
 
-		fWidth = (float)(fWidth) * fScale;
-		fHeight = (float)(fHeight) * fScale;
+		fWidth = fWidth * fScale;
+		fHeight = fHeight * fScale;
 
 		transform.localScale = new Vector3(fWidth / v.sprite.bounds.size.x, fHeight / v.sprite.bounds.size.y, 1f);
 		transform.position = new Vector3(fPosX, 0.0f, -8f);

@@ -183,7 +183,7 @@ public class HudCanvasScript : GenericPanel
 		}
 		else if (nCommand == 3)
 		{
-			InfoDescriptionSong.text = StringExtensionMethods.Translate("GameplayNowYou", true);
+			InfoDescriptionSong.text = "GameplayNowYou".Translate();
 			InfoDescriptionFragment.text = "";
 			InfoDescriptionAuthor.text = "";
 		}

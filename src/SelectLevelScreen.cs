@@ -123,7 +123,7 @@ public class SelectLevelScreen : GenericPanel {
             modeImage[i].SetActive(GameData.SelectedGalaxy == i);
             // Translates from the cached key rather than the current text, which already carries
             // the numeral suffix.
-            modeText[i].text = StringExtensionMethods.Translate(_modeDescriptionTexts[i], true) + page_count;
+            modeText[i].text = _modeDescriptionTexts[i].Translate() + page_count;
         }
     }
 

@@ -10,18 +10,18 @@ public class TutorialFlowHnL1 : TutorialFlowManagerBase
     {
         DisableNowYouHint();
 
-        ShowHintText(StringExtensionMethods.Translate("TutorialInfoListen", true));
+        ShowHintText("TutorialInfoListen".Translate());
         // Waits until the game is ready for user input before asking for the first tap.
         yield return WaitForGameMode(GameModeType.WaitingForUser);
 
 
         ClearDescriptions();
-        ShowHintText(StringExtensionMethods.Translate("TutorialInfoTapAnywhere", true));
+        ShowHintText("TutorialInfoTapAnywhere".Translate());
         ShowFirstTapPanel();
         yield return WaitForUserTap();
 
         HideFirstTapPanel();
-        ShowHintText(StringExtensionMethods.Translate("TutorialInfoNextSame", true));
+        ShowHintText("TutorialInfoNextSame".Translate());
         ShowTapPanels(ToneType.Same);
 
         yield return WaitForUserTap();
@@ -37,18 +37,18 @@ public class TutorialFlowHnL1 : TutorialFlowManagerBase
 
             if (TapType == TapType.HigherWrong)
             {
-                ShowHintText(StringExtensionMethods.Translate("TutorialInfoWrongTooHigh", true));
+                ShowHintText("TutorialInfoWrongTooHigh".Translate());
             }
             else if (TapType == TapType.LowerWrong)
             {
-                ShowHintText(StringExtensionMethods.Translate("TutorialInfoWrongTooLow", true));
+                ShowHintText("TutorialInfoWrongTooLow".Translate());
             }
 
             yield return WaitForUserTap();
         }
 
 
-        ShowHintText(StringExtensionMethods.Translate("TutorialInfoNextSame2", true));
+        ShowHintText("TutorialInfoNextSame2".Translate());
         ShowTapPanels(ToneType.Same);
 
         yield return WaitForUserTap();
@@ -61,11 +61,11 @@ public class TutorialFlowHnL1 : TutorialFlowManagerBase
 
             if (TapType == TapType.HigherWrong)
             {
-                ShowHintText(StringExtensionMethods.Translate("TutorialInfoWrongTooHigh", true));
+                ShowHintText("TutorialInfoWrongTooHigh".Translate());
             }
             else if (TapType == TapType.LowerWrong)
             {
-                ShowHintText(StringExtensionMethods.Translate("TutorialInfoWrongTooLow", true));
+                ShowHintText("TutorialInfoWrongTooLow".Translate());
             }
 
             yield return WaitForUserTap();

@@ -10,17 +10,17 @@ public class TutorialFlowHnL2 : TutorialFlowManagerBase
     {
         DisableNowYouHint();
 
-        ShowHintText(StringExtensionMethods.Translate("TutorialInfoListen", true));
+        ShowHintText("TutorialInfoListen".Translate());
         yield return WaitForGameMode(GameModeType.WaitingForUser);
 
 
         ClearDescriptions();
-        ShowHintText(StringExtensionMethods.Translate("TutorialInfoTapAnywhere", true));
+        ShowHintText("TutorialInfoTapAnywhere".Translate());
         ShowFirstTapPanel();
         yield return WaitForUserTap();
 
         HideFirstTapPanel();
-        ShowHintText(StringExtensionMethods.Translate("TutorialInfoNextLower", true));
+        ShowHintText("TutorialInfoNextLower".Translate());
         ShowTapPanels(ToneType.Lower);
 
         yield return WaitForUserTap();
@@ -35,18 +35,18 @@ public class TutorialFlowHnL2 : TutorialFlowManagerBase
 
             if (TapType == TapType.HigherWrong)
             {
-                ShowHintText(StringExtensionMethods.Translate("TutorialInfoWrongTooHigh", true));
+                ShowHintText("TutorialInfoWrongTooHigh".Translate());
             }
             else if (TapType == TapType.SameWrong)
             {
-                ShowHintText(StringExtensionMethods.Translate("TutorialInfoWrongTooSame", true));
+                ShowHintText("TutorialInfoWrongTooSame".Translate());
             }
 
             yield return WaitForUserTap();
         }
 
 
-        ShowHintText(StringExtensionMethods.Translate("TutorialInfoNextLower2", true));
+        ShowHintText("TutorialInfoNextLower2".Translate());
         ShowTapPanels(ToneType.Lower);
 
         yield return WaitForUserTap();
@@ -59,11 +59,11 @@ public class TutorialFlowHnL2 : TutorialFlowManagerBase
 
             if (TapType == TapType.HigherWrong)
             {
-                ShowHintText(StringExtensionMethods.Translate("TutorialInfoWrongTooHigh", true));
+                ShowHintText("TutorialInfoWrongTooHigh".Translate());
             }
             else if (TapType == TapType.SameWrong)
             {
-                ShowHintText(StringExtensionMethods.Translate("TutorialInfoWrongTooSame", true));
+                ShowHintText("TutorialInfoWrongTooSame".Translate());
             }
 
             yield return WaitForUserTap();

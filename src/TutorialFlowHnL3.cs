@@ -10,17 +10,17 @@ public class TutorialFlowHnL3 : TutorialFlowManagerBase
     {
         DisableNowYouHint();
 
-        ShowHintText(StringExtensionMethods.Translate("TutorialInfoListen", true));
+        ShowHintText("TutorialInfoListen".Translate());
         yield return WaitForGameMode(GameModeType.WaitingForUser);
 
 
         ClearDescriptions();
-        ShowHintText(StringExtensionMethods.Translate("TutorialInfoTapAnywhere", true));
+        ShowHintText("TutorialInfoTapAnywhere".Translate());
         ShowFirstTapPanel();
         yield return WaitForUserTap();
 
         HideFirstTapPanel();
-        ShowHintText(StringExtensionMethods.Translate("TutorialInfoNextHigher", true));
+        ShowHintText("TutorialInfoNextHigher".Translate());
         ShowTapPanels(ToneType.Higher);
 
         yield return WaitForUserTap();
@@ -35,18 +35,18 @@ public class TutorialFlowHnL3 : TutorialFlowManagerBase
 
             if (TapType == TapType.LowerWrong)
             {
-                ShowHintText(StringExtensionMethods.Translate("TutorialInfoWrongTooLow", true));
+                ShowHintText("TutorialInfoWrongTooLow".Translate());
             }
             else if (TapType == TapType.SameWrong)
             {
-                ShowHintText(StringExtensionMethods.Translate("TutorialInfoWrongTooSame", true));
+                ShowHintText("TutorialInfoWrongTooSame".Translate());
             }
 
             yield return WaitForUserTap();
         }
 
 
-        ShowHintText(StringExtensionMethods.Translate("TutorialInfoNextHigher2", true));
+        ShowHintText("TutorialInfoNextHigher2".Translate());
         ShowTapPanels(ToneType.Higher);
 
         yield return WaitForUserTap();
@@ -59,11 +59,11 @@ public class TutorialFlowHnL3 : TutorialFlowManagerBase
 
             if (TapType == TapType.LowerWrong)
             {
-                ShowHintText(StringExtensionMethods.Translate("TutorialInfoWrongTooLow", true));
+                ShowHintText("TutorialInfoWrongTooLow".Translate());
             }
             else if (TapType == TapType.SameWrong)
             {
-                ShowHintText(StringExtensionMethods.Translate("TutorialInfoWrongTooSame", true));
+                ShowHintText("TutorialInfoWrongTooSame".Translate());
             }
 
             yield return WaitForUserTap();

@@ -11,17 +11,17 @@ public class TutorialFlowHnL4 : TutorialFlowManagerBase
     {
         DisableNowYouHint();
         
-        ShowHintText(StringExtensionMethods.Translate("TutorialInfoListen", true));
+        ShowHintText("TutorialInfoListen".Translate());
         yield return WaitForGameMode(GameModeType.WaitingForUser);
 
 
         ClearDescriptions();
-        ShowHintText(StringExtensionMethods.Translate("TutorialInfoTapAnywhere", true));
+        ShowHintText("TutorialInfoTapAnywhere".Translate());
         ShowFirstTapPanel();
         yield return WaitForUserTap();
 
         HideFirstTapPanel();
-        ShowHintText(StringExtensionMethods.Translate("TutorialInfoNextHigher", true));
+        ShowHintText("TutorialInfoNextHigher".Translate());
         ShowTapPanels(ToneType.Higher);
 
         yield return WaitForUserTap();
@@ -34,11 +34,11 @@ public class TutorialFlowHnL4 : TutorialFlowManagerBase
 
             if (TapType == TapType.SameWrong)
             {
-                ShowHintText(StringExtensionMethods.Translate("TutorialInfoWrongTooSame", true));
+                ShowHintText("TutorialInfoWrongTooSame".Translate());
             }
             else if (TapType == TapType.LowerWrong)
             {
-                ShowHintText(StringExtensionMethods.Translate("TutorialInfoWrongTooLow", true));
+                ShowHintText("TutorialInfoWrongTooLow".Translate());
             }
 
             yield return WaitForUserTap();
@@ -46,7 +46,7 @@ public class TutorialFlowHnL4 : TutorialFlowManagerBase
 
 
         // No intermediate ClearDescriptions is called here, unlike HnL5.
-        ShowHintText(StringExtensionMethods.Translate("TutorialInfoNextSame", true));
+        ShowHintText("TutorialInfoNextSame".Translate());
         ShowTapPanels(ToneType.Same);
 
         yield return WaitForUserTap();
@@ -60,17 +60,17 @@ public class TutorialFlowHnL4 : TutorialFlowManagerBase
 
             if (TapType == TapType.HigherWrong)
             {
-                ShowHintText(StringExtensionMethods.Translate("TutorialInfoWrongTooHigh", true));
+                ShowHintText("TutorialInfoWrongTooHigh".Translate());
             }
             else if (TapType == TapType.LowerWrong)
             {
-                ShowHintText(StringExtensionMethods.Translate("TutorialInfoWrongTooLow", true));
+                ShowHintText("TutorialInfoWrongTooLow".Translate());
             }
 
             yield return WaitForUserTap();
         }
 
-        ShowHintText(StringExtensionMethods.Translate("TutorialInfoNextLower", true));
+        ShowHintText("TutorialInfoNextLower".Translate());
         ShowTapPanels(ToneType.Lower);
 
         yield return WaitForUserTap();
@@ -83,11 +83,11 @@ public class TutorialFlowHnL4 : TutorialFlowManagerBase
 
             if (TapType == TapType.HigherWrong)
             {
-                ShowHintText(StringExtensionMethods.Translate("TutorialInfoWrongTooHigh", true));
+                ShowHintText("TutorialInfoWrongTooHigh".Translate());
             }
             else if (TapType == TapType.SameWrong)
             {
-                ShowHintText(StringExtensionMethods.Translate("TutorialInfoWrongTooSame", true));
+                ShowHintText("TutorialInfoWrongTooSame".Translate());
             }
 
             yield return WaitForUserTap();

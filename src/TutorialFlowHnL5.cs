@@ -12,17 +12,17 @@ public class TutorialFlowHnL5 : TutorialFlowManagerBase
         ActivateTouchPositionClamp();
         DisableNowYouHint();
 
-        ShowHintText(StringExtensionMethods.Translate("TutorialInfoListen", true));
+        ShowHintText("TutorialInfoListen".Translate());
         yield return WaitForGameMode(GameModeType.WaitingForUser);
 
 
         ClearDescriptions();
-        ShowHintText(StringExtensionMethods.Translate("TutorialInfoTapAnywhere", true));
+        ShowHintText("TutorialInfoTapAnywhere".Translate());
         ShowFirstTapPanel();
         yield return WaitForUserTap();
 
         HideFirstTapPanel();
-        ShowHintText(StringExtensionMethods.Translate("TutorialInfoHigher", true));
+        ShowHintText("TutorialInfoHigher".Translate());
 
         yield return WaitForUserTap();
 
@@ -31,11 +31,11 @@ public class TutorialFlowHnL5 : TutorialFlowManagerBase
         {
             if (TapType == TapType.LowerWrong)
             {
-                ShowHintText(StringExtensionMethods.Translate("TutorialInfoWrongTooLow", true));
+                ShowHintText("TutorialInfoWrongTooLow".Translate());
             }
             else if (TapType == TapType.SameWrong)
             {
-                ShowHintText(StringExtensionMethods.Translate("TutorialInfoWrongTooSame", true));
+                ShowHintText("TutorialInfoWrongTooSame".Translate());
             }
 
             UnlockUserTaps();
@@ -46,7 +46,7 @@ public class TutorialFlowHnL5 : TutorialFlowManagerBase
 
         // Clears earlier descriptions before each new prompt.
         ClearDescriptions();
-        ShowHintText(StringExtensionMethods.Translate("TutorialInfoHigher", true));
+        ShowHintText("TutorialInfoHigher".Translate());
 
         yield return WaitForUserTap();
 
@@ -54,11 +54,11 @@ public class TutorialFlowHnL5 : TutorialFlowManagerBase
         {
             if (TapType == TapType.LowerWrong)
             {
-                ShowHintText(StringExtensionMethods.Translate("TutorialInfoWrongTooLow", true));
+                ShowHintText("TutorialInfoWrongTooLow".Translate());
             }
             else if (TapType == TapType.SameWrong)
             {
-                ShowHintText(StringExtensionMethods.Translate("TutorialInfoWrongTooSame", true));
+                ShowHintText("TutorialInfoWrongTooSame".Translate());
             }
 
             UnlockUserTaps();
@@ -68,7 +68,7 @@ public class TutorialFlowHnL5 : TutorialFlowManagerBase
 
 
         ClearDescriptions();
-        ShowHintText(StringExtensionMethods.Translate("TutorialInfoLower", true));
+        ShowHintText("TutorialInfoLower".Translate());
 
 
         yield return WaitForUserTap();
@@ -77,11 +77,11 @@ public class TutorialFlowHnL5 : TutorialFlowManagerBase
         {
             if (TapType == TapType.HigherWrong)
             {
-                ShowHintText(StringExtensionMethods.Translate("TutorialInfoWrongTooHigh", true));
+                ShowHintText("TutorialInfoWrongTooHigh".Translate());
             }
             else if (TapType == TapType.SameWrong)
             {
-                ShowHintText(StringExtensionMethods.Translate("TutorialInfoWrongTooSame", true));
+                ShowHintText("TutorialInfoWrongTooSame".Translate());
             }
 
             UnlockUserTaps();

@@ -8,32 +8,32 @@ public class TutorialFlowInterval1 : TutorialFlowManagerBase
     /// </summary>
     protected override IEnumerator TutorialFlowCoroutine()
     {
-        yield return WaitForTutorialPopupConfirmation(StringExtensionMethods.Translate("TutorialInfoIntervals1", true));
+        yield return WaitForTutorialPopupConfirmation("TutorialInfoIntervals1".Translate());
 
         ShowRegularParticle(1, true, false);
 
-        yield return WaitForTutorialPopupConfirmation(StringExtensionMethods.Translate("TutorialInfoIntervals2", true));
+        yield return WaitForTutorialPopupConfirmation("TutorialInfoIntervals2".Translate());
             
         HideParticles();
         // NaN is passed as the interval for this demo step.
         ShowIntervalParticle(float.NaN, true, false);
 
-        yield return WaitForTutorialPopupConfirmation(StringExtensionMethods.Translate("TutorialInfoIntervals3", true));
+        yield return WaitForTutorialPopupConfirmation("TutorialInfoIntervals3".Translate());
             
         HideParticles();
         ShowIntervalParticle(0.5f, true, false); 
 
-        yield return WaitForTutorialPopupConfirmation(StringExtensionMethods.Translate("TutorialInfoIntervals4", true));
+        yield return WaitForTutorialPopupConfirmation("TutorialInfoIntervals4".Translate());
 
         HideParticles();
         ShowIntervalParticle(2, true, false);
 
-        yield return WaitForTutorialPopupConfirmation(StringExtensionMethods.Translate("TutorialInfoIntervals5", true));
+        yield return WaitForTutorialPopupConfirmation("TutorialInfoIntervals5".Translate());
 
         // The final popup is shown with no particles on screen.
         HideParticles();
 
-        yield return WaitForTutorialPopupConfirmation(StringExtensionMethods.Translate("TutorialInfoIntervals6", true));
+        yield return WaitForTutorialPopupConfirmation("TutorialInfoIntervals6".Translate());
 
         FinishTutorial();
     }

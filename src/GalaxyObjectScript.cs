@@ -85,8 +85,7 @@ public class GalaxyObjectScript : MonoBehaviour
 			meshOn.SetActive (true);
 			meshOff.SetActive (false);
 
-			bool b = GameData.IsGalaxyUsed (galaxyIndex);
-			if (b) {
+			if (GameData.IsGalaxyUsed (galaxyIndex)) {
 				meshNew.SetActive (false);
 			} else {
 				meshNew.SetActive (true);

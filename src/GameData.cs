@@ -628,8 +628,7 @@ public class GameData
 				xn = xnParams.SelectSingleNode(strNode);
 				if (xn != null)
 				{
-					float nValue = float.Parse(xn.InnerText, System.Globalization.CultureInfo.InvariantCulture);
-					tresholdsSize[i] = nValue;
+					tresholdsSize[i] = float.Parse(xn.InnerText, System.Globalization.CultureInfo.InvariantCulture);
 				}
 			}
 		}

@@ -53,10 +53,9 @@ public class GameplayAudioManager : SingletonMonoBehaviour<GameplayAudioManager>
         if (toneIndex >= 0 && toneIndex <= 24)
         {
             AudioSource soundInstance = Instantiate(InstrumentTonesPrefabs[toneIndex]);
-            GameObject gameObject = soundInstance.gameObject;
             // The 1.2 factor keeps the instance alive 20% past the clip, so a 2 s clip is
             // destroyed after 2.4 s.
-            DestroyObject(gameObject, soundInstance.clip.length * 1.2f);
+            DestroyObject(soundInstance.gameObject, soundInstance.clip.length * 1.2f);
         }
         else
         {

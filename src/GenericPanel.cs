@@ -43,8 +43,7 @@ public class GenericPanel : MonoBehaviour
 
     public virtual void SwitchTo(GenericPanel Panel)
     {
-        float fDelay = m_fGlobalDelay;
-        Panel.Open(fDelay);
+        Panel.Open(m_fGlobalDelay);
         // A popup opens over this panel, so this panel stays visible underneath.
         if (!Panel.isPopup)
         {

@@ -8,8 +8,7 @@ public class ParticleUIScript : MonoBehaviour {
 		// Both lookups return this object's renderer, and the "UI" layer orders particles against
 		// other sorted sprites.
 		ps.GetComponent<Renderer>().sortingLayerName = "UI";
-		Renderer ownRenderer = this.GetComponent<Renderer>();
-		ownRenderer.sortingLayerName = "UI";
+		this.GetComponent<Renderer>().sortingLayerName = "UI";
 	}
 
 	// Update is called once per frame

@@ -56,8 +56,7 @@ public class SetNickPopupScreen : GenericPanel
         {
             if (nickText.text.Length > 0)
             {
-                string s = nickText.text.Substring(0, nickText.text.Length - 1);
-                nickText.text = s;
+                nickText.text = nickText.text.Substring(0, nickText.text.Length - 1);
                 if (audioSourcesManager != null)
                 {
                     audioSourcesManager.PlaySound(AudioNames.RocketRotorSound01);

@@ -169,8 +169,7 @@ public class TutorialPanelsManager : MonoBehaviour
     public float ScreenWidthToCanvasWidth(float screenWidth)
     {
         var scaledUnitFactor = screenWidth / _pixelsWidth;
-        var result = _canvasWidth * scaledUnitFactor;
-        return result;
+        return _canvasWidth * scaledUnitFactor;
     }
 
     /// <summary>
@@ -179,8 +178,7 @@ public class TutorialPanelsManager : MonoBehaviour
     public float ScreenWidthToWorldWidth(float screenWidth)
     {
         var scaledUnitFactor = screenWidth / _pixelsWidth;
-        var result = (_worldMaxWidth - _worldMinWidth) * scaledUnitFactor + _worldMinWidth;
-        return result;
+        return (_worldMaxWidth - _worldMinWidth) * scaledUnitFactor + _worldMinWidth;
     }
 
     /// <summary>
@@ -189,8 +187,7 @@ public class TutorialPanelsManager : MonoBehaviour
     public float CanvasWidthToWorldWidth(float canvasWidth)
     {
         var scaledUnitFactor = canvasWidth / _canvasWidth;
-        var result = (_worldMaxWidth - _worldMinWidth) * scaledUnitFactor;
-        return result;
+        return (_worldMaxWidth - _worldMinWidth) * scaledUnitFactor;
     }
 
     /// <summary>
@@ -200,7 +197,6 @@ public class TutorialPanelsManager : MonoBehaviour
     public float WorldWidthToCanvasWidth(float worldWidth)
     {
         var scaledUnitFactor = (worldWidth - _worldMinWidth) / (_worldMaxWidth - _worldMinWidth);
-        var result = _canvasWidth * scaledUnitFactor;
-        return result;
+        return _canvasWidth * scaledUnitFactor;
     }
 }

@@ -39,7 +39,7 @@ public class GalaxyObjectScript : MonoBehaviour
 
 	Vector2 vecParent = new Vector2();
 	Vector2 vecMe = new Vector2();
-	Vector2 VVV = new Vector2(0, -1);
+	Vector2 vecDown = new Vector2(0, -1);
 
 	Vector3 vecInitScale = new Vector3();
 
@@ -179,7 +179,7 @@ public class GalaxyObjectScript : MonoBehaviour
 
 		// Vector2.Angle is unsigned (0-180), so ff only spans 0..0.5 and points mirrored across
 		// the -Y axis get the same height.
-		float angle = Vector2.Angle (VVV, vecMe);
+		float angle = Vector2.Angle (vecDown, vecMe);
 
 		float ff = angle * (1 / 360f);
 

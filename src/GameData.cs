@@ -639,9 +639,9 @@ public class GameData
         SongsData = new SongData[4][];
         for (int i = 0; i < SongsData.Length; i++)
         {
-            TextAsset dialog = Resources.Load<TextAsset>(string.Format("LevelsData/Mode{0}", (i + 1)));
+            TextAsset levelsData = Resources.Load<TextAsset>(string.Format("LevelsData/Mode{0}", (i + 1)));
             XmlDocument xp = new XmlDocument();
-            xp.LoadXml(dialog.text);
+            xp.LoadXml(levelsData.text);
             SongsData[i] = ParseLevelsDataXml(xp, i);
         }
     }

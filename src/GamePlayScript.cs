@@ -113,12 +113,12 @@ public class GamePlayScript : SingletonMonoBehaviour<GamePlayScript>
     {
         get
         {
-            var currentFrequency = m_CurrentMelody[m_nCurrentItem].m_nSoundIndex;
+            var currentSoundIndex = m_CurrentMelody[m_nCurrentItem].m_nSoundIndex;
             // The last note has no successor, so Int32.MaxValue is returned as a marker. Otherwise
             // the result is only -1, 0 or 1, the direction of the next step.
             if (m_nCurrentItem == m_CurrentMelody.Count - 1) return Int32.MaxValue;
-            var nextFrequency = m_CurrentMelody[m_nCurrentItem + 1].m_nSoundIndex;
-            return Mathf.Clamp(nextFrequency-currentFrequency,-1, 1);
+            var nextSoundIndex = m_CurrentMelody[m_nCurrentItem + 1].m_nSoundIndex;
+            return Mathf.Clamp(nextSoundIndex-currentSoundIndex,-1, 1);
         }
     }
 
@@ -998,13 +998,13 @@ public class GamePlayScript : SingletonMonoBehaviour<GamePlayScript>
 
                 if (newSoundIndex > lastSoundIndex)
                 {
-                    float fPosHi = LastTapPosition + (tapDistanceMinRange * Screen.width);
-                    float fPosLo = LastTapPosition + (tapDistanceMaxRange * Screen.width);
-                    if (fPosX >= fPosHi && fPosX <= fPosLo)
+                    float fPosLo = LastTapPosition + (tapDistanceMinRange * Screen.width);
+                    float fPosHi = LastTapPosition + (tapDistanceMaxRange * Screen.width);
+                    if (fPosX >= fPosLo && fPosX <= fPosHi)
                         bIsToneTapCorrect = true;
                     // The centre of the widened window is kept for the error effects and the
                     // correct-position hint further down.
-                    fCenterOfMatchingTap = (fPosLo + fPosHi) / 2f;
+                    fCenterOfMatchingTap = (fPosHi + fPosLo) / 2f;
                 }
                 else
                 {

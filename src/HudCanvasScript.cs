@@ -47,8 +47,8 @@ public class HudCanvasScript : GenericPanel
 
 		// Three planet sprites per galaxy, chosen by blocks of 25 levels: galaxy 1, level 60 gives
 		// 1 * 3 + 60 / 25 = 5.
-		int nGalaxy = GameData.SelectedGalaxy * 3 + GameData.SelectedLevel / 25;
-		progressBarPlanetImage.sprite = planetSprite[nGalaxy];
+		int nPlanet = GameData.SelectedGalaxy * 3 + GameData.SelectedLevel / 25;
+		progressBarPlanetImage.sprite = planetSprite[nPlanet];
 
 		UpdateCharacterImage();
 		ClearTones();

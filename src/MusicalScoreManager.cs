@@ -39,7 +39,7 @@ public class MusicalScoreManager : MonoBehaviour
 		}
 	}
 
-	private void OnUserTap(Vector2 vector2)
+	private void OnUserTap(Vector2 tapPosition)
 	{
 		// Taps are counted only while waiting for the user or while the user is tapping.
 		if (SingletonMonoBehaviour<GamePlayScript>.Instance.CurrentGameMode != GameModeType.WaitingForUser &&

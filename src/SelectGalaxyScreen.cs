@@ -191,9 +191,9 @@ public class SelectGalaxyScreen : GenericPanel
 	/// <summary>
 	/// Only sets the galaxy for the level popup. The camera and the version flags stay as they are.
 	/// </summary>
-	public void SelectGalaxyInfo(int nLevel)
+	public void SelectGalaxyInfo(int nGalaxy)
 	{
-		GameData.SelectedGalaxy  = nLevel;
+		GameData.SelectedGalaxy  = nGalaxy;
 		SetDelay(0.0f);
 		SwitchTo(levelPopup);
 	}

@@ -109,21 +109,21 @@ public class SelectLevelScreen : GenericPanel {
     {
         var page = m_camera.GetCurrentPage();
 
-        var page_count = "";
+        var planetNumeral = "";
 
         if (page < 3)
-            page_count = " I";
+            planetNumeral = " I";
         else if (page >= 3 && page <= 5)
-            page_count = " II";
+            planetNumeral = " II";
         else if (page > 5)
-            page_count = " III";
+            planetNumeral = " III";
 
         for (int i = 0; i < modeImage.Length; i++)
         {
             modeImage[i].SetActive(GameData.SelectedGalaxy == i);
             // Translates from the cached key rather than the current text, which already carries
             // the numeral suffix.
-            modeText[i].text = _modeDescriptionTexts[i].Translate() + page_count;
+            modeText[i].text = _modeDescriptionTexts[i].Translate() + planetNumeral;
         }
     }
 

@@ -114,7 +114,7 @@ public class GalaxyRotorScript : MonoBehaviour
 		}
 
 		if (audioManager != null)
-			audioManager.PlaySound(16);
+			audioManager.PlaySound(AudioSourcesManager.eRotateGalaxy);
 	}
 
 	void Update()
@@ -285,7 +285,7 @@ public class GalaxyRotorScript : MonoBehaviour
 						if (_selectedGalaxy == newIndex)
 						{
 							if (audioManager != null)
-								audioManager.PlaySound(9);
+								audioManager.PlaySound(AudioSourcesManager.eButton);
 							GenericPanel.CurrentPanel.OnExternalMethod(newIndex+5);
 						}
 						else
@@ -297,7 +297,7 @@ public class GalaxyRotorScript : MonoBehaviour
 						if (_selectedGalaxy == newIndex)
 						{
 							if (audioManager != null)
-								audioManager.PlaySound(9);
+								audioManager.PlaySound(AudioSourcesManager.eButton);
 							GenericPanel.CurrentPanel.OnExternalMethod(newIndex+5);
 						}
 						else
@@ -309,7 +309,7 @@ public class GalaxyRotorScript : MonoBehaviour
 						if (_selectedGalaxy == newIndex)
 						{
 							if (audioManager != null)
-								audioManager.PlaySound(9);
+								audioManager.PlaySound(AudioSourcesManager.eButton);
 							GenericPanel.CurrentPanel.OnExternalMethod(newIndex+5);
 						}
 						else
@@ -321,7 +321,7 @@ public class GalaxyRotorScript : MonoBehaviour
 						if (_selectedGalaxy == newIndex)
 						{
 							if (audioManager != null)
-								audioManager.PlaySound(9);
+								audioManager.PlaySound(AudioSourcesManager.eButton);
 							GenericPanel.CurrentPanel.OnExternalMethod(newIndex+5);
 						}
 						else

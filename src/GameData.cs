@@ -636,7 +636,7 @@ public class GameData
 
     public static void LoadSongsData()
     {
-        SongsData = new SongData[4][];
+        SongsData = new SongData[eMaxMode][];
         for (int i = 0; i < SongsData.Length; i++)
         {
             TextAsset levelsData = Resources.Load<TextAsset>(string.Format("LevelsData/Mode{0}", (i + 1)));

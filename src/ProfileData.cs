@@ -16,27 +16,27 @@ public class ProfileData
     public ProfileData()
     {
         m_nInstrumentIndex = 0;
-        m_arrLevelState = new int[4, 75];
+        m_arrLevelState = new int[GameData.eMaxMode, GameData.eMaxLevel];
 
         m_szNick = "YOU";
-        m_arrGalaxyUse = new bool[4];
-        m_arrInstrumentState = new int[13];
-        m_arrNewPackLevelState = new int[4, 2];
+        m_arrGalaxyUse = new bool[GameData.eMaxMode];
+        m_arrInstrumentState = new int[GameData.eMaxInstruments];
+        m_arrNewPackLevelState = new int[GameData.eMaxMode, 2];
         Reset();
     }
 
     public void Reset()
     {
         m_nInstrumentIndex = 0;
-        m_arrLevelState = new int[4, 75];
+        m_arrLevelState = new int[GameData.eMaxMode, GameData.eMaxLevel];
         int nStartState = -1;
         if(GameData.m_nUnlockAllLevels > 0)
             nStartState = 3;
 
-        for(int g = 0; g < 4; ++g)
+        for(int g = 0; g < GameData.eMaxMode; ++g)
         {
             m_arrGalaxyUse[g] = false;
-            for(int i = 0; i < 75; ++i)
+            for(int i = 0; i < GameData.eMaxLevel; ++i)
             {
                 m_arrLevelState[g, i] = nStartState;
             }
@@ -50,7 +50,7 @@ public class ProfileData
             m_arrLevelState[3, 0] = 0;
         }
 
-        for(int i = 0; i < 13; ++i)
+        for(int i = 0; i < GameData.eMaxInstruments; ++i)
             m_arrInstrumentState[i] = 0;
         m_arrInstrumentState[0] = 2;
         m_arrInstrumentState[1] = 1;
@@ -70,7 +70,7 @@ public class ProfileData
 
         if(GameData.m_nUnlockAllLevels > 0)
         {
-            for(int i = 1; i < 13; ++i)
+            for(int i = 1; i < GameData.eMaxInstruments; ++i)
                 m_arrInstrumentState[i] = 1;
         }
     }
@@ -79,17 +79,17 @@ public class ProfileData
     {
         bf.Serialize(file, m_nInstrumentIndex);
 
-        for(int i = 0; i < 13; ++i)
+        for(int i = 0; i < GameData.eMaxInstruments; ++i)
             bf.Serialize(file, m_arrInstrumentState[i]);
 
-        for(int g = 0; g < 4; ++g)
+        for(int g = 0; g < GameData.eMaxMode; ++g)
             bf.Serialize(file, m_arrGalaxyUse[g]);
 
-        for(int g = 0; g < 4; ++g)
-            for(int i = 0; i < 75; ++i)
+        for(int g = 0; g < GameData.eMaxMode; ++g)
+            for(int i = 0; i < GameData.eMaxLevel; ++i)
                 bf.Serialize(file, m_arrLevelState[g, i]);
 
-        for(int g = 0; g < 4; ++g)
+        for(int g = 0; g < GameData.eMaxMode; ++g)
             for(int i = 0; i < 2; ++i)
                 bf.Serialize(file, m_arrNewPackLevelState[g, i]);
 
@@ -100,17 +100,17 @@ public class ProfileData
     {
         m_nInstrumentIndex = (int)bf.Deserialize(file);
 
-        for(int i = 0; i < 13; ++i)
+        for(int i = 0; i < GameData.eMaxInstruments; ++i)
             m_arrInstrumentState[i] = (int)bf.Deserialize(file);
 
-        for(int g = 0; g < 4; ++g)
+        for(int g = 0; g < GameData.eMaxMode; ++g)
             m_arrGalaxyUse[g] = (bool)bf.Deserialize(file);
 
-        for(int g = 0; g < 4; ++g)
-            for(int i = 0; i < 75; ++i)
+        for(int g = 0; g < GameData.eMaxMode; ++g)
+            for(int i = 0; i < GameData.eMaxLevel; ++i)
                 m_arrLevelState[g, i] = (int)bf.Deserialize(file);
 
-        for(int g = 0; g < 4; ++g)
+        for(int g = 0; g < GameData.eMaxMode; ++g)
             for(int i = 0; i < 2; ++i)
                 m_arrNewPackLevelState[g, i] = (int)bf.Deserialize(file);
 
@@ -151,9 +151,9 @@ public class ProfileData
 
     public int GetLevelStars(int nMode, int nLevel)
     {
-        if(nMode >= 0 && nMode < 4)
+        if(nMode >= 0 && nMode < GameData.eMaxMode)
         {
-            if(nLevel >= 0 && nLevel < 75)
+            if(nLevel >= 0 && nLevel < GameData.eMaxLevel)
             {
                 int nValue = m_arrLevelState[nMode, nLevel];
                 nValue = Mathf.Clamp(nValue, 0, 3);
@@ -165,9 +165,9 @@ public class ProfileData
 
     public void SetLevelStars(int nMode, int nLevel, int nStars)
     {
-        if(nMode >= 0 && nMode < 4)
+        if(nMode >= 0 && nMode < GameData.eMaxMode)
         {
-            if(nLevel >= 0 && nLevel < 75)
+            if(nLevel >= 0 && nLevel < GameData.eMaxLevel)
             {
                 if(nStars >= 0 && nStars < 4)
                 {
@@ -181,9 +181,9 @@ public class ProfileData
 
     public void UnlockLevel(int nMode, int nLevel)
     {
-        if(nMode >= 0 && nMode < 4)
+        if(nMode >= 0 && nMode < GameData.eMaxMode)
         {
-            if(nLevel >= 0 && nLevel < 75)
+            if(nLevel >= 0 && nLevel < GameData.eMaxLevel)
             {
                 int nValue = m_arrLevelState[nMode, nLevel];
                 if(nValue < 0)
@@ -194,15 +194,15 @@ public class ProfileData
 
     public int GetFirstLockedLevel(int nMode)
     {
-        if(nMode >= 0 && nMode < 4)
+        if(nMode >= 0 && nMode < GameData.eMaxMode)
         {
-            for(int i = 0; i < 75; ++i)
+            for(int i = 0; i < GameData.eMaxLevel; ++i)
             {
                 int nValue = m_arrLevelState[nMode, i];
                 if(nValue < 0)
                     return i;
             }
-            return 75;
+            return GameData.eMaxLevel;
         }
         else
             return 0;
@@ -222,7 +222,7 @@ public class ProfileData
 
     public bool IsUnusedInstrument()
     {
-        for(int i = 0; i < 13; ++i)
+        for(int i = 0; i < GameData.eMaxInstruments; ++i)
         {
             if(m_arrInstrumentState[i] == 1)
                 return true;

@@ -64,15 +64,15 @@ namespace Assets.Scripts.Settings
             {
                 var translation = GetTranslations(File.ReadAllText(translationFiles[i].FullName));
 
-                if(translation.ContainsKey("LanguageName"))
+                if(translation.ContainsKey(LocalizationParameters.LanguageFileMarker))
                 {
-                    if(translationsDictionary.ContainsKey(translation["LanguageName"]))
+                    if(translationsDictionary.ContainsKey(translation[LocalizationParameters.LanguageFileMarker]))
                     {
-                        UnityEngine.Debug.LogWarning(string.Format("A different translation file ({0}) tries to add an existing language: {1}", translationFiles[i].FullName, translation["LanguageName"]));
+                        UnityEngine.Debug.LogWarning(string.Format("A different translation file ({0}) tries to add an existing language: {1}", translationFiles[i].FullName, translation[LocalizationParameters.LanguageFileMarker]));
                     }
                     else
                     {
-                        translationsDictionary.Add(translation["LanguageName"], translation);
+                        translationsDictionary.Add(translation[LocalizationParameters.LanguageFileMarker], translation);
                     }
                 }
             }

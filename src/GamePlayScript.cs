@@ -1004,7 +1004,7 @@ public class GamePlayScript : SingletonMonoBehaviour<GamePlayScript>
                         bIsToneTapCorrect = true;
                     // The centre of the widened window is kept for the error effects and the
                     // correct-position hint further down.
-                    fCenterOfMatchingTap = (fPosHi + fPosLo) / 2f;
+                    fCenterOfMatchingTap = (fPosLo + fPosHi) / 2f;
                 }
                 else
                 {
